@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GoopEscape.Logic.StarRating
+{
+	public abstract class StarController: MonoBehaviour
+	{
+		public abstract int Calculate(int stepsCount);
+	}
+}

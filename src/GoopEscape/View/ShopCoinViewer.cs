@@ -1,0 +1,47 @@
+namespace GoopEscape.View
+{
+    using GoopEscape.Data;
+    using GoopEscape.Logic;
+    using UnityEngine;
+    using UnityEngine.UI;
+    using UnityLibrary.Services;
+
+    /// <summary>
+    /// Single coin balance label reachable from anywhere through Instance.
+    /// </summary>
+    public class ShopCoinViewer : MonoBehaviour
+    {
+        [SerializeField]
+        private Text coinsText;
+
+        private static ShopCoinViewer instance = null;
+
+        public static ShopCoinViewer Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>
+        /// A second copy destroys its own GameObject, yet instance is still set to it afterwards.
+        /// </summary>
+        private void Awake()
+        {
+            if (instance != null)
+            {
+                Destroy(gameObject);
+            }
+
+            instance = this;
+        }
+
+        /// <summary>
+        /// Reads the current HardCoins balance each time; call this after any change to the
+        /// balance.
+        /// </summary>
+        public void UpdateView()
+        {
+            var profile = Container.Get<PersistIntPouch>();
+            this.coinsText.text = profile.GetResource((int)ResourceIndex.HardCoins).ToString();
+        }
+    }
+}

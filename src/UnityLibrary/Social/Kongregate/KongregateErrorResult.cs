@@ -1,0 +1,12 @@
+namespace UnityLibrary.Social.Kongregate
+{
+    public sealed class KongregateErrorResult
+    {
+        public KongregateErrorResult(string reason)
+        {
+            Reason = reason;
+        }
+
+        public string Reason { get; private set; }
+    }
+}
