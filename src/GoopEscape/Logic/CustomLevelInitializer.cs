@@ -11,7 +11,6 @@ using System.Linq;
 using GoopEscape.Logic.StarRating;
 using GoopEscape.View;
 using GoopEscape.View.Gui;
-using ValviLix.UnityDatabase.Access;
 using UnityLibrary.Additions;
 
 namespace GoopEscape.Logic

@@ -3,7 +3,6 @@ using GoopEscape.Logic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using ValviLix.UnityDatabase.Access;
 using UnityLibrary.Services;
 using UnityLibrary.Metagame.Pouch;
 using GoopEscape.Logic.Goops;

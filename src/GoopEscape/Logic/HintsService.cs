@@ -49,7 +49,7 @@ namespace GoopEscape.Logic
 
 		public void ShowHints()
 		{
-			var pouch = UnityLibrary.Services.Container.Get<PersistIntPouch>();
+			IPouch<int> pouch = UnityLibrary.Services.Container.Get<PersistIntPouch>();
 			// Resource 1 is the hint count; each opening of hints spends one.
 			if (!pouch.TryDecreaseResource(1, 1))
 			{

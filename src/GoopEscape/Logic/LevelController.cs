@@ -7,7 +7,7 @@ using GoopEscape.Logic.Goops;
 using GoopEscape.Logic.StarRating;
 using GoopEscape.Logic.Steps;
 using GoopEscape.View.Gui;
-using GoopEscape.View.Gui.WinWindow;
+using Assets.Scripts.Logic;
 using UnityEngine;
 using UnityLibrary.Additions;
 using UnityLibrary.Metagame.Pouch;
@@ -295,12 +295,12 @@ namespace GoopEscape.Logic
                         rewardGold = 30;
                         break;
                 }
-                Singletone<Displayer>.Instance.Display(new WinWindowData(Stars, rewardGold));
+                Singletone<Displayer>.Instance.Display(new WinWindow.WinWindowData(Stars, rewardGold));
                 Container.Get<ServerPlatform>().GetReward(rewardGold);
             }
             else
             {
-                Singletone<Displayer>.Instance.Display(new WinWindowData(Stars, 0));
+                Singletone<Displayer>.Instance.Display(new WinWindow.WinWindowData(Stars, 0));
             }
 
             SaveCurLevelIndex();

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityLibrary.Additions;
-using UnityLibrary.Metagame;
 using UnityLibrary.Social;
 using UnityLibrary.Social.Purchasing;
 

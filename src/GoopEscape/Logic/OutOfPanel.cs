@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityLibrary.Additions;
 using UnityLibrary.Metagame.Pouch;
 using UnityLibrary.Services;
+using UnityLibrary.View;
 using UnityEngine.Advertisements;
 
 namespace GoopEscape.Logic

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using GoopEscape.Data.Levels;
-using LP.Metagame.Goop;
 using UnityEngine;
 using UnityLibrary.Services;
 

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using UnityLibrary;
-using UnityLibrary.Metagame;
 using UnityLibrary.Metagame.Pouch;
 using UnityLibrary.Services;
 using UnityLibrary.Social.Purchasing;
@@ -39,30 +37,30 @@ namespace GoopEscape.Logic
 
         private void OnPurchase(IPurchaseData purchaseData)
         {
-            var pouch = Container.Get<PersistIntPouch>();
+            IPouch<int> pouch = Container.Get<PersistIntPouch>();
             switch (purchaseData.ProductId)
             {
-                case "energy": pouch.TryIncreaseResource(PouchKeys.ENERGY_KEY, 10); break;
+                case "energy": pouch.TryIncreaseResource((int)PouchKeys.Energy, 10); break;
                 case "backgrounds": BuyBackgrounds(); break;
                 case "teams": BuyGoopTeams(); break;
                 case "hints15":
-                    pouch.TryIncreaseResource(PouchKeys.HINTS_KEY, 15); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Hints, 15); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "hints30":
-                    pouch.TryIncreaseResource(PouchKeys.HINTS_KEY, 30); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Hints, 30); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "hints75": 
-                    pouch.TryIncreaseResource(PouchKeys.HINTS_KEY, 75); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Hints, 75); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "hints150":
-                    pouch.TryIncreaseResource(PouchKeys.HINTS_KEY, 150); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Hints, 150); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "undo50":                
-                    pouch.TryIncreaseResource(PouchKeys.RESTART_KEY, 50); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Undo, 50); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "undo100":
-                    pouch.TryIncreaseResource(PouchKeys.RESTART_KEY, 100); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Undo, 100); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "undo200":                
-                    pouch.TryIncreaseResource(PouchKeys.RESTART_KEY, 200); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Undo, 200); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "undo500":
-                    pouch.TryIncreaseResource(PouchKeys.RESTART_KEY, 500); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.Undo, 500); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "destroyer_goop":
-                    pouch.TryIncreaseResource(PouchKeys.DESTROYER_GOOP_KEY, 5); Container.Get<SaveLoadService>().SaveAllData(); break;
+                    pouch.TryIncreaseResource((int)PouchKeys.DestroyerGoop, 5); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "coins250":
                     Container.Get<ServerPlatform>().GetReward(250);  break;
                 case "coins500":

@@ -2,7 +2,6 @@ using System;
 using PlayerIOClient;
 using UnityEngine;
 using UnityLibrary.Additions;
-using UnityLibrary.Exceptions;
 using UnityLibrary.Services;
 using UnityLibrary.Social;
 using UnityLibrary.Social.Facebook;
@@ -197,12 +196,12 @@ namespace GoopEscape.Logic
 				saveLoadService.LoadAllData(dbo);
 			
             var poach = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
-			if(!poach.HasResource((int)PersistResourceId.Coin))
+			if(!poach.HasResource((int)PouchKeys.Coins))
 			{
-				poach.AddResource((int)PersistResourceId.Coin);
+				poach.AddResource((int)PouchKeys.Coins);
 				Client.PayVault.Refresh (() =>
 					{
-					poach.TryIncreaseResource((int)PersistResourceId.Coin, Client.PayVault.Coins);
+					poach.TryIncreaseResource((int)PouchKeys.Coins, Client.PayVault.Coins);
 					});
 			}
 			SuccessLoadData.SendEvent();
@@ -221,7 +220,7 @@ namespace GoopEscape.Logic
 					Debug.LogError("Server Platform: Failed Reward "+errorValue.ErrorCode);
 					});
 				});
-			poach.TryIncreaseResource((int)PersistResourceId.Coin,count);
+			poach.TryIncreaseResource((int)PouchKeys.Coins,count);
 		}
 
 		public void PayByCoins(byte count)
@@ -237,7 +236,7 @@ namespace GoopEscape.Logic
 					Debug.LogError("Server Platform: Failed Pay "+errorValue.ErrorCode);
 					});
 				});
-			poach.TryDecreaseResource((int)PersistResourceId.Coin,count);
+			poach.TryDecreaseResource((int)PouchKeys.Coins,count);
 		}
 
 		private void OnFailedLoadData(PlayerIOError error)

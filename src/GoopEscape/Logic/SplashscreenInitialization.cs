@@ -7,10 +7,8 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityLibrary.Additions;
 using UnityLibrary.Services;
-using UnityLibrary.UnityEditor.Additions.Attributes;
 using UnityLibrary.View;
 using GooglePlayGames.BasicApi;
-using Prime31;
 using PlayerIOClient;
 
 namespace GoopEscape.Logic
@@ -55,14 +53,14 @@ namespace GoopEscape.Logic
 				Container.Add<PersistIntPouch>(persists);
 				var persist = persists as UnityLibrary.Metagame.Pouch.IPouch<int>;
 				// coins
-				persist.AddResource((int)PersistResourceId.Coin);
-				persist.TryIncreaseResource((int)PersistResourceId.Coin, 0);
-				// lives
-				persist.AddResource((int)PersistResourceId.Lives);
-				persist.TryIncreaseResource ((int)PersistResourceId.Lives, 5);
-				// destroyer
-				persist.AddResource ((int)PersistResourceId.Destroyer);
-				persist.TryIncreaseResource ((int)PersistResourceId.Destroyer, 10);
+				persist.AddResource((int)PouchKeys.Coins);
+				persist.TryIncreaseResource((int)PouchKeys.Coins, 0);
+				// hints
+				persist.AddResource((int)PouchKeys.Hints);
+				persist.TryIncreaseResource ((int)PouchKeys.Hints, 5);
+				// undo
+				persist.AddResource ((int)PouchKeys.Undo);
+				persist.TryIncreaseResource ((int)PouchKeys.Undo, 10);
 			}
 
 			if(!Container.Contains<EnergyController>())
@@ -144,8 +142,8 @@ namespace GoopEscape.Logic
 		private void TryToAddDestroyerGoopResource()
 		{
             var persistResources = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
-			if (!persistResources.HasResource((int)PersistResourceId.GreenGem))
-				persistResources.AddResource((int)PersistResourceId.GreenGem);
+			if (!persistResources.HasResource((int)PouchKeys.DestroyerGoop))
+				persistResources.AddResource((int)PouchKeys.DestroyerGoop);
 		}
 
 		private void OnInitedServerPlatform()

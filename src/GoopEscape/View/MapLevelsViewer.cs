@@ -1,6 +1,5 @@
 namespace GoopEscape.View
 {
-    using Assets.Logic.Service;
     using Assets.Logic.View;
     using Logic;
     using UnityEngine;

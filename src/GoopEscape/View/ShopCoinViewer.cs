@@ -40,8 +40,8 @@ namespace GoopEscape.View
         /// </summary>
         public void UpdateView()
         {
-            var profile = Container.Get<PersistIntPouch>();
-            this.coinsText.text = profile.GetResource((int)ResourceIndex.HardCoins).ToString();
+            UnityLibrary.Metagame.Pouch.IPouch<int> profile = Container.Get<PersistIntPouch>();
+            this.coinsText.text = profile.GetResource((int)PouchKeys.Coins).ToString();
         }
     }
 }

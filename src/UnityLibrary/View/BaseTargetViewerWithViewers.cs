@@ -13,7 +13,7 @@ namespace UnityLibrary.View
     private TViewerPrefab viewerPrefab = null;
 
     [SerializeField]
-    private GridLayoutGroup grid = null;
+    protected GridLayoutGroup grid = null;
 
     /// <summary>
     /// Holds only instances made by CreateViewers, in creation order.

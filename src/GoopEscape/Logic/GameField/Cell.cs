@@ -1,4 +1,3 @@
-using ValviLix.EventAggregators.Subscription;
 using UnityEngine;
 using UnityLibrary.Additions;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityLibrary.Events;
 using GoopEscape.Logic.States;
 using Assets.Scripts.Logic;
 

@@ -1,7 +1,6 @@
 using Assets.Scripts.Logic;
 using GoopEscape.Logic.States;
 using UnityEngine;
-using UnityLibrary.Events;
 using GoopEscape.Logic.GameField;
 
 namespace GoopEscape.Logic.Goops

@@ -35,7 +35,7 @@ namespace GoopEscape.Logic.Steps
 			}
 
             var persistResources = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
-			persistResources.TryDecreaseResource((int)PersistResourceId.Destroyer, 1);
+			persistResources.TryDecreaseResource((int)PouchKeys.Undo, 1);
 
 			if (currentCell != null)
 				currentCell.Place(null);

@@ -1,6 +1,5 @@
 namespace GoopEscape.View.Gui
 {
-    using Assets.Logic.View;
     using Logic;
     using UnityEngine;
     using UnityEngine.EventSystems;
@@ -9,7 +8,6 @@ namespace GoopEscape.View.Gui
     using UnityLibrary.Additions;
     using UnityLibrary.Metagame.Pouch;
     using UnityLibrary.Services;
-    using UnityLibrary.View.Binder;
 
     /// <summary>
     /// One button per level on the map. Index 0 is a non-level button: it shows no stars or number
@@ -120,7 +118,7 @@ namespace GoopEscape.View.Gui
                 {
                     IPouch<int> pouch = Container.Get<PersistIntPouch>();
 
-                    if (pouch.TryDecreaseResource((int)PouchType.Health, 1))
+                    if (pouch.TryDecreaseResource((int)PouchKeys.Energy, 1))
                     {
                         Application.LoadLevel(this.levelIndex);
                         Container.Get<SaveLoadService>().SaveAllData();

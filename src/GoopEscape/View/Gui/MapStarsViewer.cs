@@ -5,7 +5,6 @@ namespace GoopEscape.View.Gui
     using UnityEngine;
     using UnityLibrary.Additions;
     using UnityLibrary.View;
-    using UnityLibrary.View.ViewBinder.UIBinder;
 
     public sealed class MapStarsViewer : BaseTargetViewer<MapStarsViewer.MapStarsViewerData>
     {

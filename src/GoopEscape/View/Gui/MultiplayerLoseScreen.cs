@@ -1,6 +1,5 @@
 namespace GoopEscape.View.Gui
 {
-    using VoxelBusters.NativePlugins;
     using Logic;
     using UnityEngine;
     using UnityEngine.UI;

@@ -11,7 +11,6 @@ namespace GoopEscape.View.Gui
     using UnityLibrary.Services;
     using UnityLibrary.Social.Purchasing;
     using UnityLibrary.View;
-    using UnityLibrary.View.ConfirmWindow;
 
     /// <summary>
     /// Card for one shop product; Show fills the labels, and the two button handlers both go
@@ -240,7 +239,7 @@ namespace GoopEscape.View.Gui
             }
 
             // The cancel action does nothing, so declining leaves the card unchanged.
-            Singletone<Displayer>.Instance.Display(new ConfirmWindowData(
+            Singletone<Displayer>.Instance.Display(new ConfirmWindow.ConfirmWindowData(
                 "Do you want to purchase" + item,
                 () =>
                     {
@@ -267,34 +266,34 @@ namespace GoopEscape.View.Gui
                     }
 
                 case "destroyer_goop":
-                    this.TryToBuy((int)ResourceIndex.DestroyOne, 250, 5);
+                    this.TryToBuy((int)PouchKeys.DestroyerGoop, 250, 5);
                     break;
                 case "hints15":
-                    this.TryToBuy((int)ResourceIndex.Hints, 250, 15);
+                    this.TryToBuy((int)PouchKeys.Hints, 250, 15);
                     break;
                 case "hints30":
-                    this.TryToBuy((int)ResourceIndex.Hints, 500, 30);
+                    this.TryToBuy((int)PouchKeys.Hints, 500, 30);
                     break;
                 case "hints75":
-                    this.TryToBuy((int)ResourceIndex.Hints, 750, 75);
+                    this.TryToBuy((int)PouchKeys.Hints, 750, 75);
                     break;
                 case "hints150":
-                    this.TryToBuy((int)ResourceIndex.Hints, 1000, 150);
+                    this.TryToBuy((int)PouchKeys.Hints, 1000, 150);
                     break;
                 case "energy":
-                    this.TryToBuy((int)ResourceIndex.Energy, 250, 10);
+                    this.TryToBuy((int)PouchKeys.Energy, 250, 10);
                     break;
                 case "undo50":
-                    this.TryToBuy((int)ResourceIndex.Undo, 250, 50);
+                    this.TryToBuy((int)PouchKeys.Undo, 250, 50);
                     break;
                 case "undo100":
-                    this.TryToBuy((int)ResourceIndex.Undo, 500, 100);
+                    this.TryToBuy((int)PouchKeys.Undo, 500, 100);
                     break;
                 case "undo200":
-                    this.TryToBuy((int)ResourceIndex.Undo, 750, 200);
+                    this.TryToBuy((int)PouchKeys.Undo, 750, 200);
                     break;
                 case "undo500":
-                    this.TryToBuy((int)ResourceIndex.Undo, 1000, 500);
+                    this.TryToBuy((int)PouchKeys.Undo, 1000, 500);
                     break;
                 case "backgrounds":
                     this.TryBuyBackgrounds();
@@ -311,8 +310,8 @@ namespace GoopEscape.View.Gui
         /// </summary>
         private void TryBuyBackgrounds()
         {
-            var profile = Container.Get<PersistIntPouch>();
-            if (profile.GetResource((int)GoopEscape.Data.ResourceIndex.HardCoins) >= 2000)
+            UnityLibrary.Metagame.Pouch.IPouch<int> profile = Container.Get<PersistIntPouch>();
+            if (profile.GetResource((int)PouchKeys.Coins) >= 2000)
             {
                 for (int i = 0; i < 8; i++)
                 {
@@ -336,8 +335,8 @@ namespace GoopEscape.View.Gui
 
         private void TryBuyGoopTeams()
         {
-            var profile = Container.Get<PersistIntPouch>();
-            if (profile.GetResource((int)GoopEscape.Data.ResourceIndex.HardCoins) >= 2000)
+            UnityLibrary.Metagame.Pouch.IPouch<int> profile = Container.Get<PersistIntPouch>();
+            if (profile.GetResource((int)PouchKeys.Coins) >= 2000)
             {
                 for (int i = 0; i < 8; i++)
                 {
@@ -398,8 +397,8 @@ namespace GoopEscape.View.Gui
         /// </summary>
         private void TryToBuy(int id, int coinPrice, int count)
         {
-            var profile = Container.Get<PersistIntPouch>();
-            if (profile.GetResource((int)GoopEscape.Data.ResourceIndex.HardCoins) >= coinPrice)
+            UnityLibrary.Metagame.Pouch.IPouch<int> profile = Container.Get<PersistIntPouch>();
+            if (profile.GetResource((int)PouchKeys.Coins) >= coinPrice)
             {
                 // A price under 250 skips payment entirely yet still grants the resource.
                 if (coinPrice >= 250)

@@ -35,7 +35,7 @@ namespace GoopEscape.View.Gui {
         /// scene and the last level index form the pairs checked here (20 after 19, 161 after 160).
         /// </summary>
         private void Start() {
-            if(type == TutorialType.Single && !Container.Get<PlayerProfile>().WasWatchedSingleTutorial) {
+            if(type == TutorialType.SinglePlayer && !Container.Get<PlayerProfile>().WasWatchedSingleTutorial) {
                 Show(Singletone<TutorialWindowController>.Instance);
                 // The flag is saved at once, so the Single tutorial is not shown again on the next
                 // launch.

@@ -1,0 +1,26 @@
+namespace GoopEscape.Data.Levels
+{
+    /// <summary>
+    /// Best result of one completed level: its scene index, stars and score.
+    /// </summary>
+    public class LevelData
+    {
+        private readonly int index;
+
+        public LevelData(int index, int stars, int score)
+        {
+            this.index = index;
+            this.Stars = stars;
+            this.Score = score;
+        }
+
+        public int Index
+        {
+            get { return index; }
+        }
+
+        public int Stars { get; internal set; }
+
+        public int Score { get; internal set; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace UnityLibrary.Additions
+{
+  /// <summary>
+  /// Base of the plain-class singletons: one T per process, made on first use of Instance.
+  /// </summary>
+  public abstract class Singletone<T> where T : class, new()
+  {
+    private static T instance;
+
+    protected Singletone()
+    {
+    }
+
+    public static T Instance
+    {
+      get
+      {
+        if (instance == null)
+          instance = new T();
+
+        return instance;
+      }
+    }
+  }
+}
