@@ -226,6 +226,7 @@ namespace UnityEngine
                 return;
             }
             if (!(obj is GameObject g)) { obj.destroyed = true; return; }
+            if (g.isAsset) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
             var all = new List<GameObject>();
             Subtree(g, all);
             foreach (var mb in all.SelectMany(x => x.components.OfType<MonoBehaviour>()).ToArray())

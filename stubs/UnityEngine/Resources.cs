@@ -19,8 +19,8 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-        /// <summary>Cached per path. A prefab asked for as a component type gives that component. A Sprite or
-        /// Texture2D with no file is a blank placeholder named after the path's last part.</summary>
+        /// <summary>Cached per path. A prefab asked for as a component type gives that component. A Sprite,
+        /// Texture2D or animator controller with no file is a blank placeholder named after the path's last part.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (!cache.TryGetValue(path, out var asset))
@@ -31,7 +31,7 @@ namespace UnityEngine
                     using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
                         asset = Build(path, doc.RootElement);
                 }
-                else if (systemTypeInstance == typeof(Sprite) || systemTypeInstance == typeof(Texture2D))
+                else if (IsArt(systemTypeInstance))
                 {
                     asset = Placeholder(path, systemTypeInstance);
                 }
@@ -43,9 +43,12 @@ namespace UnityEngine
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 
+        private static bool IsArt(Type t) { return t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(RuntimeAnimatorController); }
+
         private static Object Placeholder(string path, Type type)
         {
             var name = path.Substring(path.LastIndexOf('/') + 1);
+            if (type == typeof(RuntimeAnimatorController)) return new RuntimeAnimatorController { name = name };
             var tex = new Texture2D(4, 4) { name = name };
             if (type == typeof(Texture2D)) return tex;
             var sprite = Sprite.Create(tex, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
@@ -66,7 +69,7 @@ namespace UnityEngine
                 return prefab;
             }
             var type = FindType(typeName);
-            if (type == typeof(Sprite) || type == typeof(Texture2D)) return Placeholder(path, type);
+            if (IsArt(type)) return Placeholder(path, type);
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             cache[path] = asset;
@@ -140,7 +143,7 @@ namespace UnityEngine
                 if (prefab != null && (path == "." || path.StartsWith("./")))
                     o = path == "." ? prefab : prefab.transform.Find(path.Substring(2))?.gameObject;
                 else
-                    o = Load(path, t == typeof(Sprite) || t == typeof(Texture2D) ? t : typeof(Object));
+                    o = Load(path, IsArt(t) ? t : typeof(Object));
                 if (o is GameObject g && !t.IsInstanceOfType(g)) return g.GetComponent(t);
                 return o;
             }

@@ -266,8 +266,6 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         public bool isPlaying { get; private set; }
-        public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
     }
@@ -294,8 +292,6 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Component
     {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
 }
