@@ -1,6 +1,7 @@
 using GoopEscape.Logic;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityLibrary.Additions;
 using UnityLibrary.Extensions;
 using UnityLibrary.View;
 
@@ -67,5 +68,6 @@ public class SplashscreenViewer : BaseTargetViewer<SplashscreenInitialization>
 
     private void ShowNoConnection()
     {
+        GameObjectHelper.SetActive(noConnectionWindow, true);
     }
 }

@@ -130,7 +130,7 @@ namespace GooglePlayGames
                 var data = new LeaderboardScoreData
                 {
                     Id = leaderboardId,
-                    PlayerScore = new PlayGamesScore(leaderboardId, best, user.id)
+                    PlayerScore = new PlayGamesScore { value = best }
                 };
                 if (callback != null) callback(data);
             });
@@ -163,16 +163,7 @@ namespace GooglePlayGames
 
         private sealed class PlayGamesScore : IScore
         {
-            public PlayGamesScore(string board, long value, string userId)
-            {
-                leaderboardID = board;
-                this.value = value;
-                userID = userId;
-            }
-
-            public string leaderboardID { get; set; }
             public long value { get; set; }
-            public string userID { get; private set; }
         }
     }
 }

@@ -145,6 +145,7 @@ namespace GoopEscape.Logic
 
         private void Error(string error)
         {
+            EventSender.SendEvent(GetProductsFailed, new SocialErrorResult(error));
         }
     }
 }
