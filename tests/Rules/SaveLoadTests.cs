@@ -1,0 +1,78 @@
+using GoopEscape.Logic;
+using UnityEngine;
+using UnityLibrary.Metagame.Pouch;
+using UnityLibrary.Services;
+using Xunit;
+
+namespace GoopEscape.Tests.Rules
+{
+    /// <summary>The player's data services as the splash screen adds them (same order, same starting amounts).</summary>
+    internal static class SplashServices
+    {
+        public static IPouch<int> AddPlayerData()
+        {
+            Container.Add(new PlayerProfile());
+            var persist = new PersistIntPouch();
+            Container.Add(persist);
+            IPouch<int> pouch = persist;
+            pouch.AddResource((int)PouchKeys.Coins);
+            pouch.AddResource((int)PouchKeys.Hints);
+            pouch.TryIncreaseResource((int)PouchKeys.Hints, 5);
+            pouch.AddResource((int)PouchKeys.Undo);
+            pouch.TryIncreaseResource((int)PouchKeys.Undo, 10);
+            Container.Add(new EnergyController());
+            return pouch;
+        }
+
+        /// <summary>Adds the services and signs in as the device's guest; the player data is loaded.</summary>
+        public static ServerPlatform Start()
+        {
+            AddPlayerData();
+            var server = new ServerPlatform();
+            Container.Add(server);
+            server.Authenticate();
+            EngineLoop.Run(1f);
+            return server;
+        }
+    }
+
+    public class SaveLoadTests : GameTest
+    {
+        [Fact]
+        public void ProgressSavedOnTheServerComesBackOnTheNextStart()
+        {
+            var server = SplashServices.Start();
+            Assert.True(server.IsLoginedAsGuest);
+            Assert.True(Container.Get<SaveLoadService>().IsLoadedData);
+
+            IPouch<int> pouch = Container.Get<PersistIntPouch>();
+            var profile = Container.Get<PlayerProfile>();
+            profile.LastLevelIndex = 4;
+            profile.LevelsManager.LevelComplete(4, 2, 350);
+            server.GetReward(30);
+            pouch.TryDecreaseResource((int)PouchKeys.Hints, 2);
+            pouch.TryDecreaseResource((int)PouchKeys.Energy, 3);
+            Container.Get<SaveLoadService>().SaveAllData();
+            EngineLoop.Run(1f);
+
+            // The game closes; the next start on this device finds the same guest and its data.
+            EngineLoop.Reset();
+            Container.Clear();
+            SplashServices.Start();
+
+            pouch = Container.Get<PersistIntPouch>();
+            Assert.Equal(30, pouch.GetResource((int)PouchKeys.Coins));
+            Assert.Equal(3, pouch.GetResource((int)PouchKeys.Hints));
+            Assert.Equal(7, pouch.GetResource((int)PouchKeys.Energy));
+            Assert.Equal(10, pouch.GetResource((int)PouchKeys.Undo));
+            profile = Container.Get<PlayerProfile>();
+            Assert.Equal(4, profile.LastLevelIndex);
+            var level = Assert.Single(profile.LevelsManager.Levels);
+            Assert.Equal(new[] { 4, 2, 350 }, new[] { level.Index, level.Stars, level.Score });
+            var vault = Container.Get<ServerPlatform>().Client.PayVault;
+            vault.Refresh(null);
+            EngineLoop.Run(0.1f);
+            Assert.Equal(30, vault.Coins);
+        }
+    }
+}
