@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using GoopEscape.Example;
 using PlayerIOClient;
 using UnityEngine;
 using UnityLibrary.Services;
@@ -21,6 +22,16 @@ namespace GoopEscape.Tests
             EngineLoop.Reset();
             PlayerIO.ResetRooms();
             Container.Clear();
+        }
+
+        /// <summary>
+        /// Starts the game as the start does and lets the splash screen hand over to the main menu.
+        /// </summary>
+        protected static void StartGame()
+        {
+            Scenes.RegisterAll();
+            Application.LoadLevel(0);
+            EngineLoop.Run(2f);
         }
 
         public virtual void Dispose()

@@ -45,6 +45,7 @@ namespace GoopEscape.Logic
 
 		protected override void OnLose()
 		{
+			timer.Stop();
 			var playerProfile = UnityLibrary.Services.Container.Get<PlayerProfile>();
 			UnityLibrary.Additions.Singletone<Displayer>.Instance.Display(new MultiplayerLoseScreen.MultiplayerLoseScreenData(playerProfile.MultiplayerScore));
 		}
@@ -52,7 +53,7 @@ namespace GoopEscape.Logic
 		protected override void OnWin()
 		{
 			var achivements = UnityLibrary.Services.Container.Get<IAchivements>();
-			achivements.AchivementGet(AchievementsNames.UnlockedBackgrounds);
+			achivements.AchivementGet(AchievementsNames.FirstTimeMultiplayerGameWin);
 			// Rewards 10 through the server platform before telling the match about the win.
 			UnityLibrary.Services.Container.Get<ServerPlatform>().GetReward(10);
 			multiplayer.WinLevel();

@@ -40,7 +40,7 @@ namespace GoopEscape.Logic
             IPouch<int> pouch = Container.Get<PersistIntPouch>();
             switch (purchaseData.ProductId)
             {
-                case "energy": pouch.TryIncreaseResource((int)PouchKeys.Energy, 10); break;
+                case "energy": pouch.TryIncreaseResource((int)PouchKeys.Energy, 10); Container.Get<SaveLoadService>().SaveAllData(); break;
                 case "backgrounds": BuyBackgrounds(); break;
                 case "teams": BuyGoopTeams(); break;
                 case "hints15":

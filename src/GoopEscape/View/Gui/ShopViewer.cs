@@ -7,6 +7,7 @@ namespace GoopEscape.View.Gui
     using UnityEngine;
     using UnityEngine.UI;
     using UnityLibrary.Services;
+    using UnityLibrary.Social;
     using UnityLibrary.Social.Purchasing;
     using UnityLibrary.View;
     using ValviLix.UnityDatabase;
@@ -81,6 +82,7 @@ namespace GoopEscape.View.Gui
             if (Target != null) // Disable previous target
             {
                 Target.ProductsGot -= OnProductGot;
+                Target.GetProductsFailed -= OnGetProductsFailed;
                 Target.PurchaseSuccessful -= this.TargetOnPurchaseSuccessful;
             }
 
@@ -106,8 +108,10 @@ namespace GoopEscape.View.Gui
 
             bar.SetActive(true);
             this.Target.ProductsGot += OnProductGot;
+            this.Target.GetProductsFailed += OnGetProductsFailed;
             this.Target.PurchaseSuccessful += this.TargetOnPurchaseSuccessful;
-            // Products arrive later through OnProductGot; the bar stays visible until they do.
+            // Products arrive later through OnProductGot; the bar stays visible until they do, or
+            // until OnGetProductsFailed.
             this.Target.GetProducts(table.Records.Select(r => r.PurchaseId));
 
             ShopCoinViewer.Instance.UpdateView();
@@ -152,6 +156,12 @@ namespace GoopEscape.View.Gui
             }
 
             return false;
+        }
+
+        private void OnGetProductsFailed(SocialErrorResult error)
+        {
+            bar.SetActive(false);
+            InfoPanel.Inastance.ShowInfo(error.Reason);
         }
 
         private void OnProductGot(IEnumerable<IProductData> products)
@@ -251,6 +261,7 @@ namespace GoopEscape.View.Gui
             // Destroyed here so the next OnProductGot builds it again.
             DestroyObject(this.freeCoinsGameObject.gameObject);
             this.Target.ProductsGot -= OnProductGot;
+            this.Target.GetProductsFailed -= OnGetProductsFailed;
             foreach (var v in this.viewers)
             {
                 v.Buy -= this.Target.Buy;
