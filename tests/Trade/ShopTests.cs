@@ -150,6 +150,8 @@ namespace GoopEscape.Tests.Trade
 
             Assert.DoesNotContain("Loading...", view);
             Assert.Contains("[Info]", view);
+            Player.Execute("click CloseShop");
+            Assert.DoesNotContain("[Shop]", Player.Show());
         }
     }
 }

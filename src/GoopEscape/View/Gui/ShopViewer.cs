@@ -258,8 +258,10 @@ namespace GoopEscape.View.Gui
         public override void Hide()
         {
             bar.SetActive(false);
-            // Destroyed here so the next OnProductGot builds it again.
-            DestroyObject(this.freeCoinsGameObject.gameObject);
+            // Destroyed here so the next OnProductGot builds it again; none exists when the
+            // products never came.
+            if (this.freeCoinsGameObject != null)
+                DestroyObject(this.freeCoinsGameObject.gameObject);
             this.Target.ProductsGot -= OnProductGot;
             this.Target.GetProductsFailed -= OnGetProductsFailed;
             foreach (var v in this.viewers)
