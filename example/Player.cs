@@ -256,16 +256,16 @@ namespace GoopEscape.Example
 
         private static void Collect(GameObject go, GameObject window, Dictionary<GameObject, string> names, List<string> items, List<string> locked, List<string> lines)
         {
-            if (!OnScreen(go))
-                return;
-            var toggle = go.GetComponent<Toggle>();
+            // An object off screen may hold children that are on it (the map's grid scrolls past the edge).
+            var shown = OnScreen(go);
+            var toggle = shown ? go.GetComponent<Toggle>() : null;
             if (toggle != null)
             {
                 items.Add((toggle.isOn ? "[x] " : "[ ] ") + go.name);
                 return;
             }
             string name;
-            if (names.TryGetValue(go, out name))
+            if (shown && names.TryGetValue(go, out name))
             {
                 var label = string.Join(" ", go.GetComponentsInChildren<Text>().Where(t => t.enabled && t.text != string.Empty && OnScreen(t.gameObject)).Select(t => t.text));
                 var selectable = go.GetComponent<Selectable>();
@@ -275,14 +275,14 @@ namespace GoopEscape.Example
                     items.Add("(" + name + (label == string.Empty || label == name ? ")" : ": " + label + ")"));
                 return;
             }
-            if (go != window && go.GetComponent<UnityLibrary.View.Viewer>() != null)
+            if (shown && go != window && go.GetComponent<UnityLibrary.View.Viewer>() != null)
             {
                 var own = Collect(go, names, lines);
                 if (own.Length > 0)
                     lines.Add(go.name + ": " + own);
                 return;
             }
-            var text = go.GetComponent<Text>();
+            var text = shown ? go.GetComponent<Text>() : null;
             if (text != null && text.enabled && text.text != string.Empty)
                 items.Add(go.name == "Label" ? text.text : go.name + ": " + text.text);
             for (var i = 0; i < go.transform.childCount; i++)

@@ -1,0 +1,60 @@
+using GoopEscape.Example;
+using GoopEscape.Logic;
+using UnityEngine;
+using Xunit;
+
+namespace GoopEscape.Tests.Play
+{
+    /// <summary>Level 1 (example/level.txt): red goes up, green left, blue down through the teleport; 3 moves give 3 stars.</summary>
+    public class LevelTests : PlayTest
+    {
+        [Fact]
+        public void WinningGivesStarsAndCoinsAndSavesTheProgress()
+        {
+            PlayLevel1();
+            Drag("Red", "up");
+            Drag("Green", "left");
+            Assert.Null(Line("[Win]"));
+            Drag("Blue", "down");
+            EngineLoop.Run(4f);
+            Assert.Contains("Reward: +30 coins  *  *  *", Line("[Win]"));
+            Assert.Equal(30, Pouch.GetResource((int)PouchKeys.Coins));
+
+            Relaunch();
+            Assert.Equal(1, Profile.LastLevelIndex);
+            Assert.Equal(3, Profile.LevelsManager.GetStarsForLevel(1));
+            Assert.Equal(30, Pouch.GetResource((int)PouchKeys.Coins));
+        }
+
+        [Fact]
+        public void AGoopOnATrapLosesTheLevel()
+        {
+            PlayLevel1();
+            Drag("Red", "right");
+            Assert.Contains("A goop is lost.", Line("[Lose]"));
+            var time = Shown("Time left");
+            EngineLoop.Run(3f);
+            Assert.Equal(time, Shown("Time left"));
+            Assert.Equal(0, Profile.LastLevelIndex);
+        }
+
+        [Fact]
+        public void PauseStopsTheClockAndRunningOutOfTimeLoses()
+        {
+            PlayLevel1();
+            EngineLoop.Run(10f);
+            var time = Shown("Time left");
+            Assert.Null(Player.Toggle("Pause", true));
+            EngineLoop.Run(10f);
+            Assert.Equal(time, Shown("Time left"));
+            Assert.Null(Player.Toggle("Pause", false));
+            EngineLoop.Run(5f);
+            Assert.Equal(time - 5, Shown("Time left"));
+
+            EngineLoop.Run(time - 6);
+            Assert.Null(Line("[Lose]"));
+            EngineLoop.Run(2f);
+            Assert.NotNull(Line("[Lose]"));
+        }
+    }
+}
