@@ -18,11 +18,11 @@ namespace GoopEscape.Tests.Play
             Assert.Equal(9, Shown("Energy"));
             Click("Exit");
 
-            // The game closes with its clock saved 19 min 58 s back: one point is 2 s away.
+            // The game closes with its clock saved 19 min 56 s back: one point is 4 s away.
             DatabaseObject saved = null;
             Container.Get<ServerPlatform>().Client.BigDB.LoadMyPlayerObject(o => saved = o, null);
             EngineLoop.Frame();
-            saved.Set("lastTime", DateTime.UtcNow.AddSeconds(-1198).ToBinary().ToString());
+            saved.Set("lastTime", DateTime.UtcNow.AddSeconds(-1196).ToBinary().ToString());
             saved.Save();
             var clock = Stopwatch.StartNew();
             Relaunch();
@@ -30,7 +30,7 @@ namespace GoopEscape.Tests.Play
             Assert.Contains("Next energy in: 00:00:0", Line("[Energy]"));
 
             // The energy window keeps the clock running: the point arrives with no new load.
-            Thread.Sleep(Math.Max(0, 2500 - (int)clock.ElapsedMilliseconds));
+            Thread.Sleep(Math.Max(0, 4500 - (int)clock.ElapsedMilliseconds));
             EngineLoop.Frame();
             Assert.Equal(10, Shown("Energy"));
             Assert.Equal(10, Pouch.GetResource((int)PouchKeys.Energy));
