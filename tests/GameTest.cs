@@ -34,6 +34,16 @@ namespace GoopEscape.Tests
             EngineLoop.Run(2f);
         }
 
+        /// <summary>
+        /// The game is closed and started again on the same device (same data folder).
+        /// </summary>
+        protected static void Relaunch()
+        {
+            EngineLoop.Reset();
+            Container.Clear();
+            StartGame();
+        }
+
         public virtual void Dispose()
         {
             EngineLoop.Reset();

@@ -43,14 +43,6 @@ namespace GoopEscape.Tests.Play
             Click("CloseTutorial");
         }
 
-        /// <summary>The game is closed and started again on the same device (same data folder).</summary>
-        protected static void Relaunch()
-        {
-            EngineLoop.Reset();
-            Container.Clear();
-            StartGame();
-        }
-
         /// <summary>The first line of Player.Show() that starts with the given text, e.g. "[Win]" or "Goops:".</summary>
         protected static string Line(string start)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using GoopEscape.Logic;
+using UnityLibrary.Metagame.Pouch;
 using UnityLibrary.Services;
 using Xunit;
 
@@ -11,7 +12,8 @@ namespace GoopEscape.Tests.Rules
         [Fact]
         public void OfflineTimeGivesAPointPerTwentyMinutesUpToTen()
         {
-            var pouch = SplashServices.AddPlayerData();
+            StartGame();
+            IPouch<int> pouch = Container.Get<PersistIntPouch>();
             var energy = Container.Get<EnergyController>();
             Assert.Equal(10, energy.Count);
             pouch.TryDecreaseResource((int)PouchKeys.Energy, 6);
@@ -29,14 +31,14 @@ namespace GoopEscape.Tests.Rules
         [Fact]
         public void SavedTimeCarriesThePartOfAPointAlreadyWaited()
         {
-            var pouch = SplashServices.AddPlayerData();
+            StartGame();
             var energy = Container.Get<EnergyController>();
-            pouch.TryDecreaseResource((int)PouchKeys.Energy, 1);
+            ((IPouch<int>)Container.Get<PersistIntPouch>()).TryDecreaseResource((int)PouchKeys.Energy, 1);
             energy.Load(SavedAt(DateTime.UtcNow.AddSeconds(-1000)));
 
             var saved = energy.Save();
-            Container.Clear();
-            SplashServices.AddPlayerData().TryDecreaseResource((int)PouchKeys.Energy, 1);
+            Relaunch();
+            ((IPouch<int>)Container.Get<PersistIntPouch>()).TryDecreaseResource((int)PouchKeys.Energy, 1);
             var next = Container.Get<EnergyController>();
             next.Load(saved);
 

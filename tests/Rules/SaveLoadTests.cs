@@ -6,42 +6,13 @@ using Xunit;
 
 namespace GoopEscape.Tests.Rules
 {
-    /// <summary>The player's data services as the splash screen adds them (same order, same starting amounts).</summary>
-    internal static class SplashServices
-    {
-        public static IPouch<int> AddPlayerData()
-        {
-            Container.Add(new PlayerProfile());
-            var persist = new PersistIntPouch();
-            Container.Add(persist);
-            IPouch<int> pouch = persist;
-            pouch.AddResource((int)PouchKeys.Coins);
-            pouch.AddResource((int)PouchKeys.Hints);
-            pouch.TryIncreaseResource((int)PouchKeys.Hints, 5);
-            pouch.AddResource((int)PouchKeys.Undo);
-            pouch.TryIncreaseResource((int)PouchKeys.Undo, 10);
-            Container.Add(new EnergyController());
-            return pouch;
-        }
-
-        /// <summary>Adds the services and signs in as the device's guest; the player data is loaded.</summary>
-        public static ServerPlatform Start()
-        {
-            AddPlayerData();
-            var server = new ServerPlatform();
-            Container.Add(server);
-            server.Authenticate();
-            EngineLoop.Run(1f);
-            return server;
-        }
-    }
-
     public class SaveLoadTests : GameTest
     {
         [Fact]
         public void ProgressSavedOnTheServerComesBackOnTheNextStart()
         {
-            var server = SplashServices.Start();
+            StartGame();
+            var server = Container.Get<ServerPlatform>();
             Assert.True(server.IsLoginedAsGuest);
             Assert.True(Container.Get<SaveLoadService>().IsLoadedData);
 
@@ -56,9 +27,7 @@ namespace GoopEscape.Tests.Rules
             EngineLoop.Run(1f);
 
             // The game closes; the next start on this device finds the same guest and its data.
-            EngineLoop.Reset();
-            Container.Clear();
-            SplashServices.Start();
+            Relaunch();
 
             pouch = Container.Get<PersistIntPouch>();
             Assert.Equal(30, pouch.GetResource((int)PouchKeys.Coins));
