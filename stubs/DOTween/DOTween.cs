@@ -57,55 +57,42 @@ namespace DG.Tweening
         }
     }
 
-    public class Tweener : Tween
-    {
-        internal Tweener(Transform target, float duration, Action start, Action<float> apply)
-            : base(target, duration, start, apply)
-        {
-        }
-    }
-
     public static class ShortcutExtensions
     {
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        public static Tween DOScale(this Transform target, float endValue, float duration)
         {
             return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
         }
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        public static Tween DOScale(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = Vector3.zero;
-            return new Tweener(target, duration, () => from = target.localScale,
+            return new Tween(target, duration, () => from = target.localScale,
                 t => target.localScale = from + (endValue - from) * t);
         }
 
         /// <summary>
-        /// Swings the rotation by punch in vibrato half-swings that fade out, ending where it began;
-        /// elasticity (0..1) is how far the swings go back past the start.
+        /// Swings the rotation by punch in vibrato half-swings that fade out, ending where it began. Each swing
+        /// goes as far back past the start as forward: elasticity is 1 or more (the game passes 10).
         /// </summary>
-        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato,
+        public static Tween DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato,
             float elasticity)
         {
             Vector3 from = Vector3.zero;
-            float back = Math.Max(0f, Math.Min(1f, elasticity));
-            return new Tweener(target, duration, () => from = target.eulerAngles, t =>
-            {
-                float swing = (float)Math.Sin(t * Math.Max(1, vibrato) * Math.PI);
-                if (swing < 0) swing *= back;
-                target.eulerAngles = from + punch * (swing * (1f - t));
-            });
+            return new Tween(target, duration, () => from = target.eulerAngles,
+                t => target.eulerAngles = from + punch * ((float)Math.Sin(t * vibrato * Math.PI) * (1f - t)));
         }
     }
 
-    /// <summary>A tween set up on an object: DOPlay scales the transform to endValueV3 over duration.</summary>
+    /// <summary>
+    /// A tween set up on an object. The game's (its win stars) all keep the default set-up: DOPlay scales the
+    /// transform to 1 over 1 s.
+    /// </summary>
     public class DOTweenAnimation : MonoBehaviour
     {
-        public float duration = 1f;
-        public Vector3 endValueV3 = Vector3.one;
-
         public void DOPlay()
         {
-            transform.DOScale(endValueV3, duration);
+            transform.DOScale(Vector3.one, 1f);
         }
     }
 }

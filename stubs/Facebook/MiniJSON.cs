@@ -8,18 +8,17 @@ namespace Facebook.MiniJSON
     public static class Json
     {
         /// <summary>
-        /// Objects become Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, numbers long (or double when
-        /// not whole), plus bool, string and null. Malformed text gives null.
+        /// Objects become Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, numbers long or double,
+        /// plus bool, string and null; malformed or missing text gives null.
         /// </summary>
         public static object Deserialize(string json)
         {
-            if (json == null) return null;
             try
             {
                 using (var document = JsonDocument.Parse(json))
                     return Convert(document.RootElement);
             }
-            catch (JsonException)
+            catch (System.Exception)
             {
                 return null;
             }

@@ -9,11 +9,11 @@ using UnityEngine.SocialPlatforms.Impl;
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum LeaderboardStart { TopScores, PlayerCentered }
+    public enum LeaderboardStart { PlayerCentered }
 
-    public enum LeaderboardCollection { Public, Social }
+    public enum LeaderboardCollection { Public }
 
-    public enum LeaderboardTimeSpan { Daily, Weekly, AllTime }
+    public enum LeaderboardTimeSpan { AllTime }
 
     public class Achievement
     {
@@ -29,7 +29,6 @@ namespace GooglePlayGames.BasicApi
     /// <summary>The answer of LoadScores: the local player's best score on the board.</summary>
     public class LeaderboardScoreData
     {
-        public string Id { get; set; }
         public IScore PlayerScore { get; set; }
     }
 }
@@ -54,10 +53,9 @@ namespace GooglePlayGames
         }
 
         /// <summary>Makes this platform the one UnityEngine.Social talks to.</summary>
-        public static PlayGamesPlatform Activate()
+        public static void Activate()
         {
             UnityEngine.Social.Active = Instance;
-            return Instance;
         }
 
         public ILocalUser localUser
@@ -127,35 +125,25 @@ namespace GooglePlayGames
             {
                 long best;
                 bestScores.TryGetValue(leaderboardId, out best);
-                var data = new LeaderboardScoreData
-                {
-                    Id = leaderboardId,
-                    PlayerScore = new PlayGamesScore { value = best }
-                };
+                var data = new LeaderboardScoreData { PlayerScore = new PlayGamesScore { value = best } };
                 if (callback != null) callback(data);
             });
         }
 
         private sealed class PlayGamesLocalUser : UserProfile, ILocalUser
         {
-            private bool isAuthenticated;
-
             public PlayGamesLocalUser()
             {
                 SetUserName("Player");
-                SetUserID("local");
             }
 
-            public bool authenticated
-            {
-                get { return isAuthenticated; }
-            }
+            public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {
                 EngineLoop.Post(() =>
                 {
-                    isAuthenticated = true;
+                    authenticated = true;
                     if (callback != null) callback(true);
                 });
             }

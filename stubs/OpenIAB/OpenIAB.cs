@@ -8,9 +8,9 @@ using UnityEngine;
 
 namespace OnePF
 {
-    public enum OptionsVerifyMode { VERIFY_EVERYTHING, VERIFY_SKIP, VERIFY_ONLY_KNOWN }
+    public enum OptionsVerifyMode { VERIFY_EVERYTHING }
 
-    public enum SearchStrategy { INSTALLER, BEST_FIT, INSTALLER_THEN_BEST_FIT }
+    public enum SearchStrategy { INSTALLER_THEN_BEST_FIT }
 
     public class Options
     {

@@ -72,11 +72,9 @@ namespace PlayerIOClient
             return (string)this.properties[propertyName];
         }
 
-        /// <summary>Writes the object into its user's file (objects inside arrays are saved with their owner).</summary>
+        /// <summary>Writes the player object into its user's file.</summary>
         public void Save()
         {
-            if (this.owner == null)
-                return;
             var user = UserStore.Load(this.owner);
             user["player"] = this.ToJson();
             UserStore.Save(this.owner, user);
@@ -120,8 +118,6 @@ namespace PlayerIOClient
 
         private static object ValueFromJson(JsonNode json)
         {
-            if (json == null)
-                return null;
             if (json is JsonArray)
             {
                 var array = new DatabaseArray();

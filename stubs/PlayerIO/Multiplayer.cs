@@ -25,8 +25,8 @@ namespace PlayerIOClient
         {
             EngineLoop.Post(() =>
             {
-                var infos = Room.All.Where(r => r.Type == roomType && r.Visible).Skip(resultOffset).Take(resultLimit)
-                    .Select(r => new RoomInfo(r.Id, r.Type, r.Users.Count, new Dictionary<string, string>(r.Data)));
+                var infos = Room.All.Where(r => r.Type == roomType).Skip(resultOffset).Take(resultLimit)
+                    .Select(r => new RoomInfo(r.Id, r.Users.Count, r.Data));
                 if (successCallback != null)
                     successCallback(infos.ToArray());
             });
@@ -37,7 +37,7 @@ namespace PlayerIOClient
         {
             EngineLoop.Post(() =>
             {
-                var room = Room.All.FirstOrDefault(r => r.Id == roomId) ?? Room.Create(roomId, roomType, visible, roomData);
+                var room = Room.All.FirstOrDefault(r => r.Id == roomId) ?? Room.Create(roomId, roomType);
                 this.Join(room, successCallback);
             });
         }
@@ -66,16 +66,14 @@ namespace PlayerIOClient
 
     public class RoomInfo
     {
-        internal RoomInfo(string id, string roomType, int onlineUsers, Dictionary<string, string> roomData)
+        internal RoomInfo(string id, int onlineUsers, Dictionary<string, string> roomData)
         {
             this.Id = id;
-            this.RoomType = roomType;
             this.OnlineUsers = onlineUsers;
             this.RoomData = roomData;
         }
 
         public string Id { get; private set; }
-        public string RoomType { get; private set; }
         public int OnlineUsers { get; private set; }
         public Dictionary<string, string> RoomData { get; private set; }
     }
@@ -87,7 +85,7 @@ namespace PlayerIOClient
         internal Message(string type, object[] values)
         {
             this.Type = type;
-            this.values = values ?? new object[0];
+            this.values = values;
         }
 
         public string Type { get; private set; }
@@ -157,25 +155,22 @@ namespace PlayerIOClient
         private static System.Random seeds = new System.Random(SEEDS_SEED);
 
         public readonly List<Connection> Users = new List<Connection>();
-        public readonly Dictionary<string, string> Data;
+        public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
         private bool started;
         private bool ended;
 
-        private Room(string id, string type, bool visible, Dictionary<string, string> data)
+        private Room(string id, string type)
         {
             this.Id = id;
             this.Type = type;
-            this.Visible = visible;
-            this.Data = data == null ? new Dictionary<string, string>() : new Dictionary<string, string>(data);
         }
 
         public string Id { get; private set; }
         public string Type { get; private set; }
-        public bool Visible { get; private set; }
 
-        public static Room Create(string id, string type, bool visible, Dictionary<string, string> data)
+        public static Room Create(string id, string type)
         {
-            var room = new Room(id, type, visible, data);
+            var room = new Room(id, type);
             All.Add(room);
             return room;
         }
@@ -219,11 +214,7 @@ namespace PlayerIOClient
             switch (message.Type)
             {
                 case "UserData":
-                    if (message.Count > 0)
-                        sender.Deliver(new Message("UserData", new object[] { message.GetString(0) }));
-                    break;
-                case "ConfirmPart":
-                    this.SendAll("ConfirmPart", sender.UserId);
+                    sender.Deliver(new Message("UserData", new object[] { message.GetString(0) }));
                     break;
                 case "EndGame":
                     if (this.ended)

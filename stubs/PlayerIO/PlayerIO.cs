@@ -25,11 +25,6 @@ namespace PlayerIOClient
 
         public ErrorCode ErrorCode { get; private set; }
         public string Message { get; private set; }
-
-        public override string ToString()
-        {
-            return this.ErrorCode + ": " + this.Message;
-        }
     }
 
     public static class PlayerIO

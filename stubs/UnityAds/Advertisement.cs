@@ -1,10 +1,10 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements; no ad network here): supported, ready once initialised, and
-// every ad "shown" answers ShowResult.Finished on a later frame (Failed when shown before Initialize).
+// every ad "shown" is watched to the end: it answers ShowResult.Finished on a later frame.
 using System;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Skipped, Finished }
 
     public class ShowOptions
     {
@@ -37,12 +37,11 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string zoneId, ShowOptions options)
         {
-            var result = initialized ? ShowResult.Finished : ShowResult.Failed;
-            Debug.Log("Advertisement: ad shown, " + result);
+            Debug.Log("Advertisement: ad shown, " + ShowResult.Finished);
             EngineLoop.Post(() =>
             {
                 if (options != null && options.resultCallback != null)
-                    options.resultCallback(result);
+                    options.resultCallback(ShowResult.Finished);
             });
         }
     }

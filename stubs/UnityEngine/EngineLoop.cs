@@ -144,6 +144,13 @@ namespace UnityEngine
             Guard(scenes[index].Value);
         }
 
+        private static void Disable(MonoBehaviour mb)
+        {
+            if (!mb.onEnableCalled) return;
+            mb.onEnableCalled = false;
+            Call(mb, "OnDisable");
+        }
+
         private static void RunCoroutines(Phase p)
         {
             foreach (var c in coroutines.ToArray())
@@ -192,11 +199,11 @@ namespace UnityEngine
                 {
                     if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
                     if (mb.enabled && !mb.onEnableCalled && g.activeInHierarchy && !mb.destroyed) { mb.onEnableCalled = true; Call(mb, "OnEnable"); }
-                    else if (!mb.enabled && mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+                    else if (!mb.enabled) Disable(mb);
                 }
                 else
                 {
-                    if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+                    Disable(mb);
                     if (!active) mb.StopAllCoroutines();
                 }
             }
@@ -217,7 +224,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+                    Disable(mb);
                     if (mb.awoken) Call(mb, "OnDestroy");
                 }
                 if (c is Collider2D col) col.generation++;
@@ -230,7 +237,7 @@ namespace UnityEngine
             var all = new List<GameObject>();
             Subtree(g, all);
             foreach (var mb in all.SelectMany(x => x.components.OfType<MonoBehaviour>()).ToArray())
-                if (mb.onEnableCalled) { mb.onEnableCalled = false; Call(mb, "OnDisable"); }
+                Disable(mb);
             foreach (var mb in all.SelectMany(x => x.components.OfType<MonoBehaviour>()).ToArray())
                 if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
             foreach (var x in all)
@@ -257,7 +264,7 @@ namespace UnityEngine
                     foreach (var col in g.components.OfType<BoxCollider2D>())
                         if (col.enabled && !col.destroyed)
                         {
-                            var center = g.transform.TransformPoint(col.offset);
+                            var center = g.transform.position;
                             var s = g.transform.lossyScale;
                             var half = new Vector2(Math.Abs(col.size.x * s.x), Math.Abs(col.size.y * s.y)) / 2f;
                             boxes.Add((col, (Vector2)center - half, (Vector2)center + half));

@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool isAsset, dontDestroyOnLoad, wasActive;
         [NonSerialized] internal bool activeSelf0 = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool asset)
@@ -22,18 +21,11 @@ namespace UnityEngine
             if (!asset) EngineLoop.objects.Add(this);
         }
 
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelf0; } }
-        public bool activeInHierarchy
-        {
-            get
-            {
-                return !isAsset && !destroyed && ActiveChain;
-            }
-        }
+        public bool activeInHierarchy { get { return !isAsset && !destroyed && ActiveChain; } }
 
         internal bool ActiveChain { get { var p = transform.parent; return activeSelf0 && (p == null || p.gameObject.ActiveChain); } }
 
@@ -50,7 +42,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.m_Type0 != null && !r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+                if (GetComponent(r.type) == null) AddComponent(r.type);
             var c = AddNew(type);
             EngineLoop.Refresh(this, false);
             return c;

@@ -26,11 +26,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in EngineLoop.coroutines.ToArray()) if (c.owner == this && c.routine == routine) c.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in EngineLoop.coroutines.ToArray()) if (c.owner == (object)this) c.Stop();
@@ -53,7 +48,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool running = true;
         internal EngineLoop.Phase phase;
@@ -65,7 +59,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
         [NonSerialized] private string objectName = "";
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -29,8 +28,7 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         /// <summary>Takes effect at the end of the frame (after t seconds when given).</summary>
-        public static void Destroy(Object obj, float t) { EngineLoop.ScheduleDestroy(obj, t); }
-        public static void Destroy(Object obj) { EngineLoop.ScheduleDestroy(obj, 0f); }
+        public static void Destroy(Object obj, float t = 0f) { EngineLoop.ScheduleDestroy(obj, t); }
         public static void DestroyObject(Object obj) { Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object target)
@@ -51,7 +49,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
 
-        /// <summary>Instantiate: copies a GameObject hierarchy with its components' fields, remapping inner references.</summary>
+        /// <summary>Instantiate (of a GameObject or a component): copies the hierarchy with its components' fields, remapping inner references.</summary>
         private static class Cloner
         {
             private static readonly Dictionary<(Type, Type), FieldInfo[]> fieldCache = new Dictionary<(Type, Type), FieldInfo[]>();
@@ -59,16 +57,8 @@ namespace UnityEngine
             internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
             {
                 if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-                var srcGo = original as GameObject ?? (original as Component)?.gameObject;
+                var srcGo = original as GameObject ?? ((Component)original).gameObject;
                 var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                if (srcGo == null)
-                {
-                    var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                    map[original] = copy;
-                    CopyFields(original, copy, typeof(Object), map);
-                    copy.name = original.name + "(Clone)";
-                    return copy;
-                }
                 EngineLoop.suspend++;
                 GameObject root;
                 try
@@ -89,9 +79,7 @@ namespace UnityEngine
             {
                 var g = new GameObject(src.name, false);
                 g.activeSelf0 = src.activeSelf;
-                g.tag = src.tag;
                 g.layer = src.layer;
-                g.hideFlags = src.hideFlags;
                 map[src] = g;
                 if (src.transform is RectTransform) g.AddComponent(typeof(RectTransform));
                 if (parent != null) g.transform.Attach(parent);
@@ -172,8 +160,6 @@ namespace UnityEngine
         }
     }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1 }
-
     public class ScriptableObject : Object { }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -183,8 +169,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        internal readonly Type type;
+        public RequireComponent(Type requiredComponent) { type = requiredComponent; }
     }
 
     public class Component : Object
@@ -194,11 +180,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
     }

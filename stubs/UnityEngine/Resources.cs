@@ -19,8 +19,8 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
-        /// <summary>Cached per path. A prefab asked for as a component type gives that component. A Sprite,
-        /// Texture2D or animator controller with no file is a blank placeholder named after the path's last part.</summary>
+        /// <summary>Cached per path. A Sprite or Texture2D with no file is a blank placeholder named after the
+        /// path's last part.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (!cache.TryGetValue(path, out var asset))
@@ -38,17 +38,14 @@ namespace UnityEngine
                 if (asset == null) return null;
                 cache[path] = asset;
             }
-            if (asset is GameObject go && systemTypeInstance != typeof(Object) && systemTypeInstance != typeof(GameObject))
-                return go.GetComponent(systemTypeInstance);
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 
-        private static bool IsArt(Type t) { return t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(RuntimeAnimatorController); }
+        private static bool IsArt(Type t) { return t == typeof(Sprite) || t == typeof(Texture2D); }
 
         private static Object Placeholder(string path, Type type)
         {
             var name = path.Substring(path.LastIndexOf('/') + 1);
-            if (type == typeof(RuntimeAnimatorController)) return new RuntimeAnimatorController { name = name };
             var tex = new Texture2D(4, 4) { name = name };
             if (type == typeof(Texture2D)) return tex;
             var sprite = Sprite.Create(tex, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
@@ -69,7 +66,6 @@ namespace UnityEngine
                 return prefab;
             }
             var type = FindType(typeName);
-            if (IsArt(type)) return Placeholder(path, type);
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = name;
             cache[path] = asset;
@@ -82,17 +78,12 @@ namespace UnityEngine
         {
             var g = new GameObject(e.TryGetProperty("name", out var n) ? n.GetString() : "GameObject", true);
             if (parent != null) g.transform.Attach(parent);
-            if (e.TryGetProperty("active", out var active)) g.activeSelf0 = active.GetBoolean();
-            if (e.TryGetProperty("tag", out var tag)) g.tag = tag.GetString();
             if (e.TryGetProperty("layer", out var layer)) g.layer = layer.GetInt32();
-            var claimed = new HashSet<Component>();
             if (e.TryGetProperty("components", out var comps))
                 foreach (var ce in comps.EnumerateArray())
                 {
                     var type = FindType(ce.GetProperty("type").GetString());
-                    var c = g.components.FirstOrDefault(x => x.GetType() == type && !claimed.Contains(x)) ?? g.AddComponent(type);
-                    claimed.Add(c);
-                    if (ce.TryGetProperty("enabled", out var en) && c is Behaviour b) b.enabled = en.GetBoolean();
+                    var c = g.GetComponent(type) ?? g.AddComponent(type);
                     if (ce.TryGetProperty("fields", out var fe)) fields.Add(new KeyValuePair<object, JsonElement>(c, fe));
                 }
             if (e.TryGetProperty("children", out var children))
@@ -126,24 +117,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A UnityEngine.Object is given by its resource path; inside a prefab "." is its root and
-        /// "./A/B" the object at that path under it (the component of the field's type is taken).</summary>
+        /// <summary>A UnityEngine.Object is given by its resource path; inside a prefab "." is its root (the
+        /// component of the field's type is taken from a GameObject).</summary>
         private static object Convert(JsonElement v, Type t, GameObject prefab)
         {
-            if (v.ValueKind == JsonValueKind.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
-            if (t == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+            if (t == typeof(string)) return v.GetString();
             if (t == typeof(bool)) return v.GetBoolean();
-            if (t.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(t, v.GetString(), true) : Enum.ToObject(t, v.GetInt64());
-            if (t.IsPrimitive || t == typeof(decimal))
-                return v.TryGetInt64(out var l) ? System.Convert.ChangeType(l, t) : System.Convert.ChangeType(v.GetDouble(), t);
-            if (typeof(Object).IsAssignableFrom(t) || (t.IsInterface && v.ValueKind == JsonValueKind.String))
+            if (t.IsEnum) return Enum.Parse(t, v.GetString(), true);
+            if (t.IsPrimitive) return System.Convert.ChangeType(v.GetDouble(), t);
+            if (typeof(Object).IsAssignableFrom(t))
             {
                 var path = v.GetString();
-                Object o;
-                if (prefab != null && (path == "." || path.StartsWith("./")))
-                    o = path == "." ? prefab : prefab.transform.Find(path.Substring(2))?.gameObject;
-                else
-                    o = Load(path, IsArt(t) ? t : typeof(Object));
+                var o = prefab != null && path == "." ? prefab : Load(path, IsArt(t) ? t : typeof(Object));
                 if (o is GameObject g && !t.IsInstanceOfType(g)) return g.GetComponent(t);
                 return o;
             }
@@ -166,9 +151,6 @@ namespace UnityEngine
                 float At(int i) { return i < f.Length ? f[i] : 0f; }
                 if (t == typeof(Vector2)) return new Vector2(At(0), At(1));
                 if (t == typeof(Vector3)) return new Vector3(At(0), At(1), At(2));
-                if (t == typeof(Color)) return new Color(At(0), At(1), At(2), f.Length > 3 ? f[3] : 1f);
-                if (t == typeof(Rect)) return new Rect(At(0), At(1), At(2), At(3));
-                if (t == typeof(Quaternion)) return f.Length == 4 ? new Quaternion(f[0], f[1], f[2], f[3]) : Quaternion.Euler(At(0), At(1), At(2));
             }
             if (v.ValueKind == JsonValueKind.Object)
             {
@@ -176,8 +158,6 @@ namespace UnityEngine
                 ApplyFields(obj, v, prefab);
                 return obj;
             }
-            if (t == typeof(object))
-                return v.ValueKind == JsonValueKind.String ? v.GetString() : v.ValueKind == JsonValueKind.True || v.ValueKind == JsonValueKind.False ? (object)v.GetBoolean() : v.GetDouble();
             throw new InvalidOperationException("Resources: can't read " + v.GetRawText() + " as " + t.Name);
         }
     }

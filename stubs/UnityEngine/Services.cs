@@ -66,7 +66,6 @@ namespace UnityEngine
         internal static void ClearCache() { strings = null; }
 
         public static string GetString(string key, string defaultValue) { return Strings.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static void SetString(string key, string value) { Strings[key] = value; Save(); }
 
         public static void Save()
@@ -76,7 +75,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning }
 
     /// <summary>One line each on standard error, so standard output stays the player's view.</summary>
     public static class Debug
@@ -98,7 +97,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return EngineLoop.FrameTime; } }
         public static float fixedDeltaTime { get { return EngineLoop.FrameTime; } }
-        public static float time { get { return (float)EngineLoop.gameTime; } }
         public static float realtimeSinceStartup { get { return (float)EngineLoop.gameTime; } }
     }
 
@@ -152,7 +150,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public byte[] bytes { get { return data ?? new byte[0]; } }
         public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
 
         public Texture2D texture
@@ -167,17 +164,14 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
+    public enum TextureFormat { RGB24 = 3 }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
-
-    public sealed class Texture2D : Texture
+    public sealed class Texture2D : Object
     {
         private byte[] image;
+
+        public int width { get; private set; }
+        public int height { get; private set; }
 
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
@@ -193,8 +187,6 @@ namespace UnityEngine
             }
             return true;
         }
-
-        public void Apply() { }
 
         /// <summary>The kept bytes, or a blank PNG of the texture's size.</summary>
         public byte[] EncodeToPNG() { return image ?? BlankPng(Math.Max(width, 1), Math.Max(height, 1)); }
@@ -239,27 +231,22 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
+        /// <summary>Nothing is drawn, so only the texture is kept.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { texture = texture };
         }
     }
 
     public class RuntimeAnimatorController : Object { }
 
-    /// <summary>Keeps the parameters it is given; nothing animates.</summary>
+    /// <summary>Nothing animates, so parameters have no effect.</summary>
     public sealed class Animator : Behaviour
     {
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
+        public void SetInteger(string name, int value) { }
+        public void SetTrigger(string name) { }
     }
 
     /// <summary>No sound: playing is a state between Play and Stop.</summary>
@@ -276,7 +263,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly int serial = ++serials;
         [NonSerialized] internal int generation;
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -286,12 +272,11 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
     }
 
     public sealed class CanvasGroup : Component
     {
-        public bool blocksRaycasts { get; set; } = true;
+        public bool blocksRaycasts { get; set; }
     }
 }

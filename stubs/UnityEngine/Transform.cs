@@ -28,7 +28,7 @@ namespace UnityEngine
         }
 
         /// <summary>The object's x axis in world space; setting it turns the object.</summary>
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 right { set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentTransform == null ? m_LocalScale : Vector3.Scale(parentTransform.lossyScale, m_LocalScale); } }
 
@@ -48,15 +48,13 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+        public Transform parent { get { return parentTransform; } }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-
         /// <summary>Keeps the world position, rotation and scale unless worldPositionStays is false.</summary>
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p, bool worldPositionStays = true)
         {
             for (var t = p; t != null; t = t.parentTransform) if (t == this) return;
             Vector3 pos = position, scale = lossyScale;
@@ -92,39 +90,21 @@ namespace UnityEngine
             old.destroyed = true;
         }
 
-        private List<Transform> Siblings { get { return parentTransform != null ? parentTransform.children : null; } }
-        public int GetSiblingIndex() { return Siblings?.IndexOf(this) ?? 0; }
-
         public void SetSiblingIndex(int index)
         {
-            var s = Siblings;
-            if (s == null) return;
+            if (parentTransform == null) return;
+            var s = parentTransform.children;
             s.Remove(this);
             s.Insert(Mathf.Clamp(index, 0, s.Count), this);
         }
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        /// <summary>Child by name, or a path of names separated by '/'.</summary>
-        public Transform Find(string name)
-        {
-            var t = this;
-            foreach (var part in name.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
     }
 
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+        public Vector2 anchorMin { get; set; }
+        public Vector2 anchorMax { get; set; }
+        public Vector2 sizeDelta { get; set; }
     }
 }

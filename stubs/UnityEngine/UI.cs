@@ -12,11 +12,9 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        internal List<Delegate> calls = new List<Delegate>();
+        private List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners() { calls.Clear(); }
         protected void Add(Delegate d) { if (d != null) calls.Add(d); }
-        protected void Remove(Delegate d) { calls.Remove(d); }
         protected Delegate[] Calls { get { return calls.ToArray(); } }
     }
 
@@ -24,7 +22,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (UnityAction a in Calls) a(); }
     }
 
@@ -32,7 +29,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
     }
 }
@@ -43,7 +39,7 @@ namespace UnityEngine.UI
 
     public abstract class Graphic : UIBehaviour
     {
-        public Color color { get; set; } = Color.white;
+        public Color color { get; set; }
     }
 
     public class Text : Graphic
@@ -91,7 +87,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public float scrollSensitivity { get; set; } = 1f;
+        public float scrollSensitivity { get; set; }
     }
 
     public class GridLayoutGroup : UIBehaviour

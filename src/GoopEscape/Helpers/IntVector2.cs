@@ -55,10 +55,5 @@ namespace GoopEscape.Helpers
         {
             return x * 397 ^ y;
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0}, {1})", x, y);
-        }
     }
 }

@@ -8,30 +8,19 @@ namespace GoopEscape.Logic
     /// </summary>
     public class InfoPanel : MonoBehaviour
     {
-        public static InfoPanel Inastance
-        {
-            get
-            {
-                return instance;
-            }
-        }
-
-        private static InfoPanel instance;
+        public static InfoPanel Inastance { get; private set; }
 
         [SerializeField]
         private GameObject panel;
         [SerializeField]
         private Text infoText;
 
+        /// <summary>
+        /// Each scene has its own panel; the one awaking last serves.
+        /// </summary>
         private void Awake()
         {
-            // A second live copy removes itself and the first one stays the instance.
-            if (instance != null && instance != this)
-            {
-                Destroy(this);
-                return;
-            }
-            instance = this;
+            Inastance = this;
         }
 
         public void ShowInfo(string info)

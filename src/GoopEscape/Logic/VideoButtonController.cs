@@ -25,8 +25,8 @@ namespace GoopEscape.Logic
         /// </summary>
         private float finishTime;
 
-        public event Action<float> TimeChange = a => { };
-        public event Action TimerFinished = () => { };
+        public event Action<float> TimeChange;
+        public event Action TimerFinished;
 
         public VideoButtonController()
         {

@@ -7,19 +7,9 @@ namespace UnityLibrary.Additions
   {
     private static T instance;
 
-    protected Singletone()
-    {
-    }
-
     public static T Instance
     {
-      get
-      {
-        if (instance == null)
-          instance = new T();
-
-        return instance;
-      }
+      get { return instance ?? (instance = new T()); }
     }
   }
 }

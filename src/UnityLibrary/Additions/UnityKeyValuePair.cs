@@ -15,16 +15,6 @@ namespace UnityLibrary.Additions
     [SerializeField]
     private TValue value;
 
-    public UnityKeyValuePair()
-    {
-    }
-
-    public UnityKeyValuePair(TKey key, TValue value)
-    {
-      this.key = key;
-      this.value = value;
-    }
-
     public TKey Key
     {
       get { return this.key; }

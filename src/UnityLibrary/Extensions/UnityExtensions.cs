@@ -14,28 +14,18 @@ namespace UnityLibrary.Extensions
   public static class UnityExtensions
   {
     /// <summary>
-    /// Logs that the field is missing or wrong when ok is false, and returns ok.
+    /// Logs that the field is missing or wrong when ok is false, as a warning or else as an error, and returns ok.
     /// </summary>
     public static bool Check(this MonoBehaviour behaviour, string field, bool ok, LogType logType = LogType.Error)
     {
       if (ok)
         return true;
 
-      var message = behaviour != null
-        ? string.Format("{0} ({1}): invalid value of '{2}'!", behaviour.GetType().Name, behaviour.name, field)
-        : string.Format("invalid value of '{0}'!", field);
-      switch (logType)
-      {
-        case LogType.Log:
-          Debug.Log(message);
-          break;
-        case LogType.Warning:
-          Debug.LogWarning(message);
-          break;
-        default:
-          Debug.LogError(message);
-          break;
-      }
+      var message = string.Format("{0} ({1}): invalid value of '{2}'!", behaviour.GetType().Name, behaviour.name, field);
+      if (logType == LogType.Warning)
+        Debug.LogWarning(message);
+      else
+        Debug.LogError(message);
 
       return false;
     }
@@ -70,7 +60,7 @@ namespace UnityLibrary.Extensions
     /// </summary>
     public static IEnumerable<T> GetGenericComponentsInChildren<T>(this GameObject gameObject)
     {
-      return gameObject.GetComponentsInChildren<Component>().OfType<T>().ToList();
+      return gameObject.GetComponentsInChildren<Component>().OfType<T>();
     }
 
     public static T GetOrAddComponent<T>(this Component component) where T : Component
@@ -103,7 +93,7 @@ namespace UnityLibrary.Extensions
     /// </summary>
     public static T Random<T>(this IEnumerable<T> source)
     {
-      var list = source as IList<T> ?? source.ToList();
+      var list = source.ToList();
       if (list.Count == 0)
         return default(T);
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using UnityLibrary.Additions;
 using UnityLibrary.Social.Facebook;
 using UnityLibrary.Social.Notifications;
@@ -15,7 +14,6 @@ namespace UnityLibrary.Social
         private readonly FacebookPlatform facebook = new FacebookPlatform();
         private readonly List<Action<IFacebookPlatform>> facebookRequests = new List<Action<IFacebookPlatform>>();
         private readonly ILocalNotificationsPlatform localNotificationsPlatform = new InvalidLocalNotificationsPlatform();
-        private bool facebookInitStarted;
 
         public ILocalNotificationsPlatform LocalNotificationsPlatform
         {
@@ -23,9 +21,8 @@ namespace UnityLibrary.Social
         }
 
         /// <summary>
-        /// Calls onReady with the Facebook platform once its initialisation has ended. Requests made
-        /// meanwhile wait for the same initialisation. If it fails, onReady still gets the platform,
-        /// which then reports "isn't initialized" to each call, and the next request tries again.
+        /// Calls onReady with the Facebook platform once its initialisation has ended (on a later frame the
+        /// first time). Requests made meanwhile wait for the same initialisation.
         /// </summary>
         public void GetFacebook(Action<IFacebookPlatform> onReady)
         {
@@ -36,48 +33,12 @@ namespace UnityLibrary.Social
             }
 
             this.facebookRequests.Add(onReady);
-            if (this.facebookInitStarted)
-                return;
-
-            // A platform still "initialising" with no Init of ours running is left over from a failed
-            // attempt: its Init would return at once without calling back.
-            if (this.facebook.InInitislizationProcess)
-            {
-                this.OnFacebookInitEnded();
-                return;
-            }
-
-            this.facebookInitStarted = true;
-
-            // Requests are answered outside the try, so an exception of a caller's callback is not taken
-            // for a failed initialisation.
-            var insideInit = true;
-            var ended = false;
-            try
-            {
-                this.facebook.Init(() =>
-                {
-                    if (insideInit)
-                        ended = true;
-                    else
-                        this.OnFacebookInitEnded();
-                });
-            }
-            catch (Exception e)
-            {
-                Debug.LogWarning(string.Format("SocialManager: facebook initialization failed due to {0}", e.Message));
-                ended = true;
-            }
-
-            insideInit = false;
-            if (ended)
-                this.OnFacebookInitEnded();
+            if (!this.facebook.InInitislizationProcess)
+                this.facebook.Init(this.OnFacebookInitEnded);
         }
 
         private void OnFacebookInitEnded()
         {
-            this.facebookInitStarted = false;
-
             var requests = this.facebookRequests.ToArray();
             this.facebookRequests.Clear();
             foreach (var request in requests)

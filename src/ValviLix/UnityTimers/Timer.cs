@@ -12,15 +12,14 @@ namespace ValviLix.UnityTimers
     private const float Step = 1f;
 
     private MonoBehaviourTimer behaviour;
-    private MonoBehaviourTimer finishingBehaviour;
     private Action onDone;
 
-    public event Action Finished = () => { };
+    public event Action Finished;
 
     /// <summary>
     /// Time left: at the start, after each step and 0 at the end.
     /// </summary>
-    public event Action<float> Elapsed = (a) => { };
+    public event Action<float> Elapsed;
 
     public float TimeLeft
     {
@@ -38,18 +37,13 @@ namespace ValviLix.UnityTimers
     /// </summary>
     public void Start(float seconds, Action onDone)
     {
-      // Restarting from a Finished handler: that host deactivates itself once the handlers return,
-      // which would stop the new countdown, so it is left to close and a new host is made.
-      if (this.behaviour != null && this.behaviour == this.finishingBehaviour)
-        this.ReleaseBehaviour();
-
       this.Stop();
 
       if (this.behaviour == null)
         this.behaviour = this.CreateBehaviour();
 
       this.onDone = onDone;
-      this.behaviour.StartTimer(seconds, seconds >= Step ? Step : Mathf.Max(seconds, 0f));
+      this.behaviour.StartTimer(seconds, Math.Min(seconds, Step));
     }
 
     /// <summary>
@@ -74,14 +68,6 @@ namespace ValviLix.UnityTimers
       return timer;
     }
 
-    private void ReleaseBehaviour()
-    {
-      this.behaviour.Elapsed -= this.OnElapsed;
-      this.behaviour.Finished -= this.OnFinished;
-      UnityEngine.Object.Destroy(this.behaviour.gameObject);
-      this.behaviour = null;
-    }
-
     private void OnElapsed(float timeLeft)
     {
       TimersHelper.SendEvent(this.Elapsed, timeLeft);
@@ -92,16 +78,8 @@ namespace ValviLix.UnityTimers
       var done = this.onDone;
       this.onDone = null;
 
-      this.finishingBehaviour = this.behaviour;
-      try
-      {
-        TimersHelper.SendEvent(this.Finished);
-        TimersHelper.SendEvent(done);
-      }
-      finally
-      {
-        this.finishingBehaviour = null;
-      }
+      TimersHelper.SendEvent(this.Finished);
+      TimersHelper.SendEvent(done);
     }
   }
 }

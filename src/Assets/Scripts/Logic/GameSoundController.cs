@@ -19,26 +19,21 @@ namespace Assets.Scripts.Logic
         public AudioSource WinSound;
         public AudioSource StopSound;
 
-        private static GameSoundController instance;
-
-        public static GameSoundController Instance
-        {
-            get { return instance; }
-        }
+        public static GameSoundController Instance { get; private set; }
 
         /// <summary>
         /// Each scene has its own controller; the one awaking last serves.
         /// </summary>
         private void Awake()
         {
-            instance = this;
+            Instance = this;
         }
 
         private void OnDestroy()
         {
-            if (instance == this)
+            if (Instance == this)
             {
-                instance = null;
+                Instance = null;
             }
         }
     }

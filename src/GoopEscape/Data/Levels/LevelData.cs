@@ -5,19 +5,14 @@ namespace GoopEscape.Data.Levels
     /// </summary>
     public class LevelData
     {
-        private readonly int index;
-
         public LevelData(int index, int stars, int score)
         {
-            this.index = index;
+            this.Index = index;
             this.Stars = stars;
             this.Score = score;
         }
 
-        public int Index
-        {
-            get { return index; }
-        }
+        public int Index { get; private set; }
 
         public int Stars { get; internal set; }
 

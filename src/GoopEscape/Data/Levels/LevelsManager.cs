@@ -16,7 +16,7 @@ namespace GoopEscape.Data.Levels
 
         public LevelsManager(List<LevelData> levels)
         {
-            this.levels = levels ?? new List<LevelData>();
+            this.levels = levels;
         }
 
         public IEnumerable<LevelData> Levels

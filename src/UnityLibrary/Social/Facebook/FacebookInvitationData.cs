@@ -8,13 +8,6 @@ namespace UnityLibrary.Social.Facebook
     /// </summary>
     public sealed class FacebookInvitationData
     {
-        public FacebookInvitationData()
-        {
-            this.Message = string.Empty;
-            this.Data = string.Empty;
-            this.Title = string.Empty;
-        }
-
         public string Message { get; set; }
         public string[] To { get; set; }
         public List<object> Filters { get; set; }

@@ -5,12 +5,6 @@ namespace UnityLibrary.Social.Facebook
     /// </summary>
     public sealed class FacebookPaymentData
     {
-        public FacebookPaymentData()
-        {
-            this.Action = "purchaseitem";
-            this.Quantity = 1;
-        }
-
         public string Product { get; set; }
         public string Action { get; set; }
         public int Quantity { get; set; }

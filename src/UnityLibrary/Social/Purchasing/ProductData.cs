@@ -1,11 +1,11 @@
 using System.Globalization;
-using System.Text;
+using System.Linq;
 
 namespace UnityLibrary.Social.Purchasing
 {
     /// <summary>
     /// A store product. The price comes as store text ("1.99", "0,00 $"); Price is its number, 0 when
-    /// the text holds none.
+    /// the text holds none (the stores here give "0,00 $" or nothing).
     /// </summary>
     public sealed class ProductData : IProductData
     {
@@ -32,44 +32,16 @@ namespace UnityLibrary.Social.Purchasing
         public string PriceData { get; private set; }
 
         /// <summary>
-        /// Takes the first run of digits and separators. With both '.' and ',' the last one is the decimal
-        /// point and the other groups thousands ("1,299.00", "1.299,00"); a single ',' is a decimal point, a repeated one groups thousands.
+        /// Reads the first number in the text, with '.' or ',' as its decimal point.
         /// </summary>
         private static float ParsePrice(string text)
         {
-            if (string.IsNullOrEmpty(text))
-                return 0f;
-
-            var number = new StringBuilder();
-            foreach (var c in text)
-            {
-                if (char.IsDigit(c) || c == '.' || c == ',')
-                    number.Append(c);
-                else if (number.Length > 0)
-                    break;
-            }
-
-            var digits = number.ToString();
-            var lastDot = digits.LastIndexOf('.');
-            var lastComma = digits.LastIndexOf(',');
-            if (lastDot >= 0 && lastComma >= 0)
-            {
-                var thousands = lastDot > lastComma ? "," : ".";
-                digits = digits.Replace(thousands, string.Empty);
-            }
-            else if (lastDot != digits.IndexOf('.') || lastComma != digits.IndexOf(','))
-            {
-                // One kind of separator, repeated: it groups thousands ("1,000,000").
-                digits = digits.Replace(".", string.Empty).Replace(",", string.Empty);
-            }
-
-            digits = digits.Replace(',', '.');
+            var number = text.SkipWhile(c => !char.IsDigit(c)).TakeWhile(c => char.IsDigit(c) || c == '.' || c == ',');
 
             float price;
-            if (float.TryParse(digits, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out price))
-                return price;
-
-            return 0f;
+            float.TryParse(new string(number.ToArray()).Replace(',', '.'), NumberStyles.AllowDecimalPoint,
+                CultureInfo.InvariantCulture, out price);
+            return price;
         }
     }
 }

@@ -9,10 +9,6 @@ namespace UnityLibrary.Social.Purchasing
     /// </summary>
     public abstract class PurchasingPlatform : IPurchasingPlatform
     {
-        protected PurchasingPlatform()
-        {
-        }
-
         public abstract event Action<IPurchaseData> PurchaseSuccessful;
         public abstract event Action<SocialErrorResult> PurchaseFailed;
         public abstract event Action<SocialErrorResult> PurchaseCancelled;
