@@ -215,6 +215,8 @@ namespace GoopEscape.Example
             var field = Field(canvas);
             var countdown = Node(canvas.transform, "Countdown", 540f, 1500f);
             Label(countdown.transform, "Get ready...");
+            // The countdown's overlay takes the touches until the match starts.
+            Node(countdown.transform, "InputBlocker");
             var root = Node(canvas.transform, "Level");
             Add<MultiplayerLevelInitializer>(root, "grid", field.GetComponent<GridLayoutGroup>(), "inputBlocker", Node(canvas.transform, "InputBlocker", active: false),
                 "fieldGameObjsCreator", Creator(field, canvas, prefabs), "fieldBackground", field.AddComponent<Image>(),
