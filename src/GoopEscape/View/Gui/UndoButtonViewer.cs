@@ -15,13 +15,20 @@ namespace GoopEscape.View.Gui {
 
         private IPouch<int> pouch;
 
+        /// <summary>
+        /// The pouch resource whose count the button shows.
+        /// </summary>
+        protected virtual int ResourceId {
+            get { return 4; }
+        }
+
         public override void Show() {
             base.Show();
             pouch = UnityLibrary.Services.Container.Get<PersistIntPouch>();
             if (pouch != null) {
                 pouch.ResourceCountChanged += this.UpdateText;
                 // Written at once, so the label is right before any change event arrives.
-                this.UpdateText(4, pouch.GetResource(4));
+                this.UpdateText(this.ResourceId, pouch.GetResource(this.ResourceId));
             }
         }
 
@@ -34,7 +41,7 @@ namespace GoopEscape.View.Gui {
 
         private void UpdateText(int id, int count) {
             // Changes to other resource ids are ignored.
-            if(id == 4 && buttonText != null) {
+            if(id == this.ResourceId && buttonText != null) {
                 buttonText.text = count.ToString();
             }
         }
