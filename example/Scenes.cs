@@ -389,10 +389,8 @@ namespace GoopEscape.Example
         /// <summary>The field piece for a layout character, or null for an empty cell.</summary>
         private static Placeable Piece(Transform parent, char cell, int teleportIndex)
         {
-            var colour = "RGBY".IndexOf(char.ToUpperInvariant(cell));
-            var colours = new[] { GoopColor.Red, GoopColor.Green, GoopColor.Blue, GoopColor.Yellow };
-            if (colour >= 0)
-                return char.IsUpper(cell) ? Goop(parent, colours[colour].ToString(), colours[colour], false) : (Placeable)Exit(parent, colours[colour]);
+            if ("RGBY".IndexOf(char.ToUpperInvariant(cell)) >= 0)
+                return char.IsUpper(cell) ? Goop(parent, Colour(cell).ToString(), Colour(cell), false) : (Placeable)Exit(parent, Colour(cell));
             if (cell == '#')
                 return Solid(Node(parent, "Obstacle"), CellSize).AddComponent<Obstacle>();
             if (cell == 'X')
@@ -402,6 +400,12 @@ namespace GoopEscape.Example
             if (cell == '.')
                 return null;
             throw new FormatException("level layout: unknown cell '" + cell + "'");
+        }
+
+        /// <summary>The goop colour of a layout letter (R, G, B, Y; upper or lower case).</summary>
+        private static GoopColor Colour(char letter)
+        {
+            return (GoopColor)"RGBY".IndexOf(char.ToUpperInvariant(letter));
         }
 
         public static Goop Goop(Transform parent, string name, GoopColor colour, bool destroyer)
@@ -462,7 +466,7 @@ namespace GoopEscape.Example
                 {
                     var goop = layout.Hints[i].Goops[j];
                     var position = Activator.CreateInstance(positionType);
-                    Set(position, "goopColor", new[] { GoopColor.Red, GoopColor.Green, GoopColor.Blue, GoopColor.Yellow }["RGBY".IndexOf(goop.Item1)]);
+                    Set(position, "goopColor", Colour(goop.Item1));
                     Set(position, "position", new IntVector2(goop.Item2, goop.Item3));
                     Set(position, "obstaclesToHide", new GameObject[0]);
                     positions.SetValue(position, j);
