@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using GoopEscape.Example;
+using GoopEscape.Helpers;
+using GooglePlayGames;
 using PlayerIOClient;
 using UnityEngine;
 using UnityLibrary.Services;
@@ -21,6 +26,7 @@ namespace GoopEscape.Tests
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
             EngineLoop.Reset();
             PlayerIO.ResetRooms();
+            typeof(PlayGamesPlatform).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Container.Clear();
         }
 
@@ -42,6 +48,17 @@ namespace GoopEscape.Tests
             EngineLoop.Reset();
             Container.Clear();
             StartGame();
+        }
+
+        /// <summary>Each goop follows the path the generator laid for it, one drag per turn.</summary>
+        protected static void FollowPaths(IEnumerable<IEnumerable<IntVector2>> paths)
+        {
+            foreach (var path in paths.Select(p => p.ToList()))
+                for (var i = 0; i + 1 < path.Count; i++)
+                {
+                    var step = (path[i + 1] - path[i]).Normalize();
+                    Player.Execute("drag " + path[i].x + "," + path[i].y + " " + (step.x > 0 ? "right" : step.x < 0 ? "left" : step.y > 0 ? "up" : "down"));
+                }
         }
 
         public virtual void Dispose()

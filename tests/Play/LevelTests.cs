@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
 using GoopEscape.Example;
+using GoopEscape.Helpers;
 using GoopEscape.Logic;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
 using UnityEngine;
 using Xunit;
 
@@ -19,11 +24,29 @@ namespace GoopEscape.Tests.Play
             EngineLoop.Run(4f);
             Assert.Contains("Reward: +30 coins  *  *  *", Line("[Win]"));
             Assert.Equal(30, Pouch.GetResource((int)PouchKeys.Coins));
+            Assert.Equal(331, BoardScore());
+            Assert.Equal(331, Profile.LevelsManager.Levels.Sum(level => level.Score));
 
             Relaunch();
             Assert.Equal(1, Profile.LastLevelIndex);
             Assert.Equal(3, Profile.LevelsManager.GetStarsForLevel(1));
             Assert.Equal(30, Pouch.GetResource((int)PouchKeys.Coins));
+        }
+
+        [Fact]
+        public void WinningAFieldOfTheTestGeneratorWritesNoProgressNorScore()
+        {
+            StartGame();
+            Application.LoadLevel(Scenes.TestGenerator);
+            Player.Settle();
+            var generator = SceneKit.Get(Object.FindObjectOfType<TestLevelGeneratorInitializer>(), "levelGenerator");
+            FollowPaths(new[] { (IEnumerable<IntVector2>)((dynamic)generator).Path });
+            Assert.NotNull(Line("[Win]"));
+            Assert.Equal(0, BoardScore());
+
+            Relaunch();
+            Assert.Equal(0, Profile.LastLevelIndex);
+            Assert.Empty(Profile.LevelsManager.Levels);
         }
 
         [Fact]
@@ -55,6 +78,15 @@ namespace GoopEscape.Tests.Play
             Assert.Null(Line("[Lose]"));
             EngineLoop.Run(2f);
             Assert.NotNull(Line("[Lose]"));
+        }
+
+        /// <summary>The best score on the board that every win reports to.</summary>
+        private static long BoardScore()
+        {
+            long best = -1;
+            PlayGamesPlatform.Instance.LoadScores("LEADERBOARD_ID_PLACEHOLDER", LeaderboardStart.PlayerCentered, 1, LeaderboardCollection.Public, LeaderboardTimeSpan.AllTime, data => best = data.PlayerScore.value);
+            EngineLoop.Run(0.1f);
+            return best;
         }
     }
 }

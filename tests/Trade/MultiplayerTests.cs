@@ -150,14 +150,8 @@ namespace GoopEscape.Tests.Trade
             EngineLoop.Run(16f);
             var coins = ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins);
 
-            // Each goop follows the path the generator laid for it, one drag per turn.
             var generator = SceneKit.Get(Object.FindObjectOfType<MultiplayerLevelInitializer>(), "levelGenerator");
-            foreach (List<IntVector2> path in ((dynamic)generator).Paths)
-                for (var i = 0; i + 1 < path.Count; i++)
-                {
-                    var step = (path[i + 1] - path[i]).Normalize();
-                    Player.Execute("drag " + path[i].x + "," + path[i].y + " " + (step.x > 0 ? "right" : step.x < 0 ? "left" : step.y > 0 ? "up" : "down"));
-                }
+            FollowPaths(((dynamic)generator).Paths);
 
             Assert.Contains("[Win]", Player.Show());
             Assert.Equal(coins + 10, ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins));

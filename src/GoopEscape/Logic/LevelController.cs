@@ -221,6 +221,7 @@ namespace GoopEscape.Logic
                 }
 
                 step.Undo();
+                Container.Get<IAchivements>().AchivementGet(AchievementsNames.FirstTimeUseUndo);
                 // Each undone move takes one step off, so Stars is computed on the undone count.
                 stepCounter.Steps--;
             }
@@ -273,9 +274,6 @@ namespace GoopEscape.Logic
             {
                 GameSoundController.Instance.WinSound.Play();
             }
-            // This runs before SaveCurLevelIndex, so the total reported is the sum of scores saved
-            // before this win.
-            ReportScoreToLeaderBoard();
             PlayerProfile profile = Container.Get<PlayerProfile>();
             // Gold is given only if this win beats the stored star count: 10, 20 or 30 for 1, 2 or
             // 3 stars. Replaying without improving pays nothing.
@@ -304,6 +302,7 @@ namespace GoopEscape.Logic
             }
 
             SaveCurLevelIndex();
+            ReportScoreToLeaderBoard();
             timer.Stop();
         }
 
@@ -356,6 +355,9 @@ namespace GoopEscape.Logic
 
         protected virtual void ReportScoreToLeaderBoard()
         {
+            // Test runs never write progress.
+            if (test) return;
+
             int totalScore = 0;
 
             PlayerProfile profile = Container.Get<PlayerProfile>();

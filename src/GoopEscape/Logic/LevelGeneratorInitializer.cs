@@ -44,7 +44,7 @@ namespace GoopEscape.Logic
 
         protected virtual LevelController GetLevelController(IField field, IEnumerable<IGoop> goops, GameObject inputBlocker)
         {
-            return new LevelController(field, fieldGameObjsCreator.Goops, inputBlocker);
+            return new LevelController(field, fieldGameObjsCreator.Goops, inputBlocker, true);
         }
 
         protected virtual ILevelGenerator GetRandomLevelGenerator()

@@ -60,6 +60,7 @@ namespace GoopEscape.Logic
 				if (facebook.IsLoggedIn)
 				{
 					facebookLoggedIn = true;
+					IsLoginedOnFb = true;
 
 					GuestAuthentication();
 				}
@@ -79,6 +80,7 @@ namespace GoopEscape.Logic
 			{
 				facebook.Login(() =>
 				{
+					IsLoginedOnFb = true;
 					FacebookAuthentication();
 					LoginFacebookSuccess(true);
 				},

@@ -111,8 +111,8 @@ namespace GoopEscape.View.Gui
 
             if (levelIndex != 0)
             {
-                // Levels 1 to 3 start at once and cost 1 Health. If the pouch has none, nothing
-                // happens. Data is saved after the load call, which takes effect at the end of the
+                // Levels 1 to 3 start at once and cost 1 Health. If the pouch has none, the
+                // out-of-energy panel opens. Data is saved after the load call, which takes effect at the end of the
                 // frame.
                 if (levelIndex < 4)
                 {
@@ -122,6 +122,10 @@ namespace GoopEscape.View.Gui
                     {
                         Application.LoadLevel(this.levelIndex);
                         Container.Get<SaveLoadService>().SaveAllData();
+                    }
+                    else
+                    {
+                        OutOfPanel.Inastance.EnergyEnded();
                     }
                 }
                 else

@@ -90,7 +90,7 @@ namespace GoopEscape.View.Gui
                 return;
 
             profile.Name = FBProfile.userName;	
-            profile.CreateAvatar(FBProfile.image);
+            FBProfile.LoadIcon(t => profile.CreateAvatar(FBProfile.image), null);
 
             Container.Get<SaveLoadService>().SaveAllData();
 

@@ -326,6 +326,7 @@ namespace GoopEscape.View.Gui
                 var achivements = Container.Get<IAchivements>();
                 achivements.AchivementGet(AchievementsNames.UnlockedBackgrounds);
                 this.MarkSold();
+                ShopCoinViewer.Instance.UpdateView();
             }
             else
             {
@@ -349,6 +350,7 @@ namespace GoopEscape.View.Gui
                 var achivements = Container.Get<IAchivements>();
                 achivements.AchivementGet(AchievementsNames.UnlockedTeams);
                 this.MarkSold();
+                ShopCoinViewer.Instance.UpdateView();
             }
             else
             {

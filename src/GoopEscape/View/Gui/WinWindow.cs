@@ -40,8 +40,8 @@ namespace GoopEscape.View.Gui {
 
         }
 
-        private const string LEADERBOARD_KEY = "YOUR_LEADERBOARD_ID";
-        private const string LEADERBOARD_KEY_IOS = "YOUR_LEADERBOARD_ID";
+        private const string LEADERBOARD_KEY = "LEADERBOARD_ID_PLACEHOLDER";
+        private const string LEADERBOARD_KEY_IOS = "LEADERBOARD_ID_PLACEHOLDER";
 
         [SerializeField] private Text rewardCoinsText;
         [SerializeField] private Text currentScore;
