@@ -6,11 +6,17 @@ namespace GoopEscape.Example
     /// <summary>
     /// The start: does the engine's part. Registers the scenes, loads scene 0 (or, given a scene name, passes
     /// the splash screen and then loads that scene) and plays the commands read from standard input, one a line.
+    /// The argument "social" (no scene has that name) runs SocialCalls instead.
     /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
+            if (args.Length == 1 && args[0] == "social")
+            {
+                SocialCalls.Run();
+                return;
+            }
             Scenes.RegisterAll();
             Application.LoadLevel(0);
             EngineLoop.Run(2 * EngineLoop.FrameTime);

@@ -30,8 +30,8 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
-        /// <summary>No web page hosts the player here, so there is no script to run.</summary>
-        public static void ExternalEval(string script) { }
+        /// <summary>Hands the script to the web page hosting the player: the Kongregate page stand-in.</summary>
+        public static void ExternalEval(string script) { KongregatePage.Eval(script); }
 
         /// <summary>PERSISTENT_DATA_PATH, else save/ under the working directory.</summary>
         public static string persistentDataPath

@@ -74,6 +74,25 @@ public sealed class KongregatePlatform : IKongregatePlatform
 
         void IKongregatePlatform.GetFriends(string userId, Action<IEnumerable<IKongregateProfile>> onSuccess, Action<KongregateErrorResult> onError)
         {
+            LoadUserInfo(string.Format(USER_INFO_URL, userId), (JSONObject userInfo) =>
+                {
+                    List<string> friendsIds = new List<string>();
+                    foreach (var friendId in userInfo.GetArray(FRIENDS_IDS_KEY))
+                    {
+                        friendsIds.Add(friendId.ToString());
+                    }
+
+                    LoadUserInfo(USERS_INFO_URL + string.Join(",", friendsIds.ToArray()), (JSONObject usersInfo) =>
+                        {
+                            List<IKongregateProfile> friends = new List<IKongregateProfile>();
+                            foreach (var user in usersInfo.GetArray(USERS_KEY))
+                            {
+                                friends.Add(new KongregateProfile(JSONObject.Parse(user.ToString())));
+                            }
+
+                            EventSender.SendEvent(onSuccess, friends);
+                        }, onError);
+                }, onError);
         }
 
         void IKongregatePlatform.BuyItem(string itemId, Action onSuccess, Action<KongregateErrorResult> onError)
@@ -130,6 +149,31 @@ public sealed class KongregatePlatform : IKongregatePlatform
 
         private void GetProfile(string userId, Action<IKongregateProfile> onSuccess, Action<KongregateErrorResult> onError)
         {
+            LoadUserInfo(string.Format(USER_INFO_URL, userId), (JSONObject userInfo) =>
+                {
+                    EventSender.SendEvent(onSuccess, new KongregateProfile(userInfo));
+                }, onError);
+        }
+
+        /// <summary>
+        /// Loads a user info reply; onLoaded gets it when it says success, otherwise onError gets why.
+        /// </summary>
+        private static void LoadUserInfo(string url, Action<JSONObject> onLoaded, Action<KongregateErrorResult> onError)
+        {
+            WWW userInfoLoader = new WWW(url);
+            LoadersFactory.Instance.GetLoader().Load(userInfoLoader, (WWW data) =>
+                {
+                    JSONObject jsonData = string.IsNullOrEmpty(data.error) ? JSONObject.Parse(data.text) : null;
+                    if (jsonData != null && jsonData.GetBoolean(SUCCESS_KEY))
+                    {
+                        EventSender.SendEvent(onLoaded, jsonData);
+                        return;
+                    }
+
+                    string error = string.Format("KongregatePlatform: failed load {0} due to {1}", url, data.error ?? "unsuccessful reply");
+                    Debug.LogWarning(error);
+                    EventSender.SendEvent(onError, new KongregateErrorResult(error));
+                });
         }
     }
 }

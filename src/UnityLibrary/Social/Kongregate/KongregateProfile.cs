@@ -2,6 +2,7 @@ namespace UnityLibrary.Social.Kongregate
 {
     using Boomlagoon.JSON;
     using UnityLibrary.Additions;
+    using UnityLibrary.Loaders;
     using System;
     using UnityEngine;
     using UnityEngine.SocialPlatforms.Impl;
@@ -56,6 +57,20 @@ public sealed class KongregateProfile : UserProfile, IKongregateProfile
                 EventSender.SendEvent(onComplete, image);
                 return;
             }
+
+            WWW iconLoader = new WWW(avatarUrl);
+            LoadersFactory.Instance.GetLoader().Load(iconLoader, (WWW data) =>
+                {
+                    if (string.IsNullOrEmpty(data.error))
+                    {
+                        SetImage(data.texture);
+                        EventSender.SendEvent(onComplete, data.texture);
+                    }
+                    else
+                    {
+                        EventSender.SendEvent(onError, new KongregateErrorResult(string.Format("KongregateProfile: failed load icon due to {0}", data.error)));
+                    }
+                });
         }
 
         public new void SetImage(Texture2D image)
