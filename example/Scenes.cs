@@ -227,10 +227,12 @@ namespace GoopEscape.Example
             Hud(canvas, handlers, false);
             Results(canvas, handlers, true);
             var lose = Window(canvas, "Defeat");
+            Node(lose.transform, "InputBlocker");
             Add<MultiplayerLoseWindow>(lose, "nameText", Label(lose.transform, "", "Winner"), "score", Label(lose.transform, ""),
                 "avatar", Node(lose.transform, "Avatar").AddComponent<Image>());
             Button(lose.transform, "Leave", handlers.GetComponent<OnExitHandler>().OnExit);
             var timeUp = Window(canvas, "TimeUp");
+            Node(timeUp.transform, "InputBlocker");
             Add<MultiplayerLoseScreen>(timeUp, "scoreText", Label(timeUp.transform, ""));
             Button(timeUp.transform, "Leave", handlers.GetComponent<OnExitHandler>().OnExit);
             Energy(canvas);
@@ -327,6 +329,8 @@ namespace GoopEscape.Example
         {
             var window = Window(canvas, "Win");
             var win = window.AddComponent<WinWindow>();
+            // The win and lose windows cover the field: their overlays take the touches behind them.
+            Node(window.transform, "InputBlocker");
             Set(win, "rewardCoinsText", Label(Node(window.transform, "Reward").transform, "", "Reward"));
             if (multiplayer)
             {
@@ -345,6 +349,7 @@ namespace GoopEscape.Example
                 return;
             var lose = Window(canvas, "Lose");
             lose.AddComponent<LoseWindow>();
+            Node(lose.transform, "InputBlocker");
             Label(lose.transform, "A goop is lost.");
             Button(lose.transform, "Retry", handlers.GetComponent<OnReastartHandler>().OnRestart);
             Button(lose.transform, "ToMap", handlers.GetComponent<OnExitHandler>().OnExit);

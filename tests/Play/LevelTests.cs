@@ -32,6 +32,7 @@ namespace GoopEscape.Tests.Play
             PlayLevel1();
             Drag("Red", "right");
             Assert.Contains("A goop is lost.", Line("[Lose]"));
+            Assert.Equal("the field takes no input now", Player.Drag("Green", "left"));
             var time = Shown("Time left");
             EngineLoop.Run(3f);
             Assert.Equal(time, Shown("Time left"));
