@@ -25,6 +25,8 @@ namespace GoopEscape.Example
         /// <summary>Cells[x, y], y = 0 is the bottom row, '.' is empty.</summary>
         public readonly char[,] Cells = new char[Columns, Rows];
         public readonly List<HintStep> Hints = new List<HintStep>();
+        /// <summary>The side (up, down, left, right) each exit letter takes its goop from; right when not given.</summary>
+        public readonly Dictionary<char, string> ExitSides = new Dictionary<char, string>();
         public int ThreeStarSteps = 5;
         public int TwoStarSteps = 10;
 
@@ -45,6 +47,10 @@ namespace GoopEscape.Example
                 {
                     layout.ThreeStarSteps = int.Parse(words[1]);
                     layout.TwoStarSteps = int.Parse(words[2]);
+                }
+                else if (words[0] == "exit")
+                {
+                    layout.ExitSides[words[1][0]] = words[2];
                 }
                 else if (words[0] == "hint")
                 {

@@ -20,6 +20,9 @@ namespace GoopEscape.Example
     {
         private const float DragDistance = 300f;
 
+        /// <summary>The ways a goop is dragged (and a level's exit faces), by name.</summary>
+        public static readonly Dictionary<string, Vector2> Directions = new Dictionary<string, Vector2> { { "up", Vector2.up }, { "down", Vector2.down }, { "left", Vector2.left }, { "right", Vector2.right } };
+
         /// <summary>Runs one typed command; gives the answer to print, if any. As in the engine, an exception
         /// thrown by a handler is logged and play goes on.</summary>
         public static string Execute(string line)
@@ -141,8 +144,7 @@ namespace GoopEscape.Example
         /// <summary>Drags a goop (by name, or by its cell as "X,Y") 300 px that way.</summary>
         public static string Drag(string name, string direction)
         {
-            var directions = new Dictionary<string, Vector2> { { "up", Vector2.up }, { "down", Vector2.down }, { "left", Vector2.left }, { "right", Vector2.right } };
-            if (!directions.ContainsKey(direction))
+            if (!Directions.ContainsKey(direction))
                 return "drag which way? up, down, left or right";
             var target = GoopAt(name) ?? Find(name, g => g.GetComponent<IDragHandler>() != null || g.GetComponent<IPointerDownHandler>() != null);
             if (target == null)
@@ -152,7 +154,7 @@ namespace GoopEscape.Example
             var start = (Vector2)target.transform.position;
             var data = new PointerEventData(EventSystem.current) { position = start, pressPosition = start };
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
-            data.position = start + directions[direction] * DragDistance;
+            data.position = start + Directions[direction] * DragDistance;
             data.delta = data.position - start;
             ExecuteEvents.Execute(target, data, ExecuteEvents.beginDragHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler);

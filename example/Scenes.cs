@@ -178,6 +178,9 @@ namespace GoopEscape.Example
                     if (piece == null)
                         continue;
                     piece.transform.localPosition = new Vector3((x + 0.5f) * CellSize, (y + 0.5f) * CellSize, 0f);
+                    string side;
+                    if (layout.ExitSides.TryGetValue(layout.Cells[x, y], out side))
+                        piece.transform.right = Player.Directions[side];
                     if (piece is Teleport)
                         teleports.Add((Teleport)piece);
                 }
@@ -422,13 +425,14 @@ namespace GoopEscape.Example
             return goop;
         }
 
-        /// <summary>An exit is an obstacle to the other colours, with the gate that takes its own colour out.</summary>
+        /// <summary>An exit is an obstacle to the other colours, with the gate that takes its own colour out on the
+        /// half of the cell it faces (its x axis), so a goop coming from another side stops at it.</summary>
         private static Obstacle Exit(Transform parent, GoopColor colour)
         {
             var go = Solid(Node(parent, colour + "Exit"), CellSize);
             var exit = go.AddComponent<Obstacle>();
             Add<ExitViewer>(go, "hideOnAwake", false);
-            Add<Exit>(Box(Node(go.transform, "Gate"), CellSize), "color", colour);
+            Add<Exit>(Box(Node(go.transform, "Gate", CellSize / 4), CellSize / 2), "color", colour);
             return exit;
         }
 

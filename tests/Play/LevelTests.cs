@@ -40,6 +40,17 @@ namespace GoopEscape.Tests.Play
         }
 
         [Fact]
+        public void AnExitTakesItsGoopOnlyFromTheSideItFaces()
+        {
+            PlayLevel1();
+            // Up, then left through the teleport: green stops at 0,3, above its exit, which faces right.
+            Drag("Green", "up");
+            Drag("Green", "left");
+            Drag("Green", "down");
+            Assert.Contains("Green 0,3", Line("Goops:"));
+        }
+
+        [Fact]
         public void PauseStopsTheClockAndRunningOutOfTimeLoses()
         {
             PlayLevel1();
