@@ -2,7 +2,9 @@
 // are held in the process. A room user's id is the user name with "guest" removed, cut to 13 characters. On a join
 // the room sends everyone AllUsersID(id...), answers UserData(id) with UserData(id) (no name or picture known),
 // starts with StartGame(seed) once two users are in or after 5 s for a lone user (RoomData then has "Playing"),
-// and answers the first EndGame with EndGame(sender id) to everyone. Messages arrive on later frames.
+// and answers the first EndGame with EndGame(sender id) to everyone. A lone user's AI rival finishes 120 s after
+// the start (the round's clock runs 1000 s after a 3 s countdown): unless the user's EndGame came first, the room
+// then sends EndGame("123456"), the id the game reads as a loss to the AI. Messages arrive on later frames.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,6 +150,8 @@ namespace PlayerIOClient
     internal class Room
     {
         private const float LONE_START_DELAY = 5f;
+        private const float AI_RIVAL_TIME = 120f;
+        private const string AI_RIVAL_ID = "123456";
         private const string PLAYING_KEY = "Playing";
         private const int SEEDS_SEED = 1;
 
@@ -217,12 +221,18 @@ namespace PlayerIOClient
                     sender.Deliver(new Message("UserData", new object[] { message.GetString(0) }));
                     break;
                 case "EndGame":
-                    if (this.ended)
-                        break;
-                    this.ended = true;
-                    this.SendAll("EndGame", sender.UserId);
+                    this.End(sender.UserId);
                     break;
             }
+        }
+
+        // The first to finish wins; a later end changes nothing.
+        private void End(string winnerId)
+        {
+            if (this.ended)
+                return;
+            this.ended = true;
+            this.SendAll("EndGame", winnerId);
         }
 
         private void Start()
@@ -232,6 +242,8 @@ namespace PlayerIOClient
             this.started = true;
             this.Data[PLAYING_KEY] = "true";
             this.SendAll("StartGame", seeds.Next());
+            if (this.Users.Count == 1)
+                EngineLoop.Post(() => this.End(AI_RIVAL_ID), AI_RIVAL_TIME);
         }
 
         private void SendAllUsers()

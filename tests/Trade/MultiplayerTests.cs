@@ -130,6 +130,19 @@ namespace GoopEscape.Tests.Trade
         }
 
         [Fact]
+        public void ALonePlayersAiRivalFinishesTwoMinutesAfterTheStart()
+        {
+            LookForARival();
+            EngineLoop.Run(120f);
+            Assert.DoesNotContain("[Defeat]", Player.Show());
+
+            EngineLoop.Run(10f);
+            var show = Player.Show();
+            Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OponentName, show);
+            Assert.Equal("the field takes no input now", Player.Execute(DragIntoATrap(show)));
+        }
+
+        [Fact]
         public void AGoopLostInATrapEndsTheMatchWithTheClockStopped()
         {
             LookForARival();
