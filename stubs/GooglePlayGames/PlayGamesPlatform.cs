@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi); no Play services here.
-// One local player; achievements and best leaderboard scores are kept in the process. Every answer comes on a
-// later frame through UnityEngine.EngineLoop.Post.
+// One local player; achievements and best leaderboard scores are kept in the process, and the leaderboard screens
+// log each board's entry. Every answer comes on a later frame through UnityEngine.EngineLoop.Post.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,12 +70,27 @@ namespace GooglePlayGames
 
         public void ShowLeaderboardUI()
         {
-            UnityEngine.Debug.Log("PlayGamesPlatform: leaderboards screen");
+            ShowBoards("leaderboards screen", bestScores.Keys);
         }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            UnityEngine.Debug.Log("PlayGamesPlatform: leaderboard screen " + leaderboardId);
+            ShowBoards("leaderboard screen " + leaderboardId, new[] { leaderboardId });
+        }
+
+        /// <summary>The screen opens on a later frame with each board's entry: the player's best score.</summary>
+        private void ShowBoards(string screen, IEnumerable<string> boards)
+        {
+            EngineLoop.Post(() =>
+            {
+                UnityEngine.Debug.Log("PlayGamesPlatform: " + screen);
+                foreach (var board in boards)
+                {
+                    long best;
+                    var entry = bestScores.TryGetValue(board, out best) ? user.userName + " " + best : "no scores";
+                    UnityEngine.Debug.Log("PlayGamesPlatform:   " + board + ": " + entry);
+                }
+            });
         }
 
         public void ShowAchievementsUI()
