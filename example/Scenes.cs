@@ -178,6 +178,9 @@ namespace GoopEscape.Example
                     if (piece == null)
                         continue;
                     piece.transform.localPosition = new Vector3((x + 0.5f) * CellSize, (y + 0.5f) * CellSize, 0f);
+                    string side;
+                    if (layout.ExitSides.TryGetValue(layout.Cells[x, y], out side))
+                        piece.transform.right = Player.Directions[side];
                     if (piece is Teleport)
                         teleports.Add((Teleport)piece);
                 }
@@ -227,10 +230,12 @@ namespace GoopEscape.Example
             Hud(canvas, handlers, false);
             Results(canvas, handlers, true);
             var lose = Window(canvas, "Defeat");
+            Node(lose.transform, "InputBlocker");
             Add<MultiplayerLoseWindow>(lose, "nameText", Label(lose.transform, "", "Winner"), "score", Label(lose.transform, ""),
                 "avatar", Node(lose.transform, "Avatar").AddComponent<Image>());
             Button(lose.transform, "Leave", handlers.GetComponent<OnExitHandler>().OnExit);
             var timeUp = Window(canvas, "TimeUp");
+            Node(timeUp.transform, "InputBlocker");
             Add<MultiplayerLoseScreen>(timeUp, "scoreText", Label(timeUp.transform, ""));
             Button(timeUp.transform, "Leave", handlers.GetComponent<OnExitHandler>().OnExit);
             Energy(canvas);
@@ -327,6 +332,8 @@ namespace GoopEscape.Example
         {
             var window = Window(canvas, "Win");
             var win = window.AddComponent<WinWindow>();
+            // The win and lose windows cover the field: their overlays take the touches behind them.
+            Node(window.transform, "InputBlocker");
             Set(win, "rewardCoinsText", Label(Node(window.transform, "Reward").transform, "", "Reward"));
             if (multiplayer)
             {
@@ -345,6 +352,7 @@ namespace GoopEscape.Example
                 return;
             var lose = Window(canvas, "Lose");
             lose.AddComponent<LoseWindow>();
+            Node(lose.transform, "InputBlocker");
             Label(lose.transform, "A goop is lost.");
             Button(lose.transform, "Retry", handlers.GetComponent<OnReastartHandler>().OnRestart);
             Button(lose.transform, "ToMap", handlers.GetComponent<OnExitHandler>().OnExit);
@@ -417,13 +425,14 @@ namespace GoopEscape.Example
             return goop;
         }
 
-        /// <summary>An exit is an obstacle to the other colours, with the gate that takes its own colour out.</summary>
+        /// <summary>An exit is an obstacle to the other colours, with the gate that takes its own colour out on the
+        /// half of the cell it faces (its x axis), so a goop coming from another side stops at it.</summary>
         private static Obstacle Exit(Transform parent, GoopColor colour)
         {
             var go = Solid(Node(parent, colour + "Exit"), CellSize);
             var exit = go.AddComponent<Obstacle>();
             Add<ExitViewer>(go, "hideOnAwake", false);
-            Add<Exit>(Box(Node(go.transform, "Gate"), CellSize), "color", colour);
+            Add<Exit>(Box(Node(go.transform, "Gate", CellSize / 4), CellSize / 2), "color", colour);
             return exit;
         }
 

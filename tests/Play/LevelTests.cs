@@ -55,10 +55,22 @@ namespace GoopEscape.Tests.Play
             PlayLevel1();
             Drag("Red", "right");
             Assert.Contains("A goop is lost.", Line("[Lose]"));
+            Assert.Equal("the field takes no input now", Player.Drag("Green", "left"));
             var time = Shown("Time left");
             EngineLoop.Run(3f);
             Assert.Equal(time, Shown("Time left"));
             Assert.Equal(0, Profile.LastLevelIndex);
+        }
+
+        [Fact]
+        public void AnExitTakesItsGoopOnlyFromTheSideItFaces()
+        {
+            PlayLevel1();
+            // Up, then left through the teleport: green stops at 0,3, above its exit, which faces right.
+            Drag("Green", "up");
+            Drag("Green", "left");
+            Drag("Green", "down");
+            Assert.Contains("Green 0,3", Line("Goops:"));
         }
 
         [Fact]
