@@ -40,8 +40,7 @@ namespace GoopEscape.Logic
 
             pouch = Container.Get<PersistIntPouch>();
             stateImage = GetComponent<Image>();
-            // Subscribed only in Start, but removed in both OnDisable and OnDestroy, so after a
-            // disable and re-enable the pouch updates no longer reach this view.
+            // Subscribed here and again in each later OnEnable, and removed in OnDisable and OnDestroy.
             pouch.ResourceCountChanged += UpdateText;
         }
 
@@ -50,6 +49,11 @@ namespace GoopEscape.Logic
             if (destroyerGoopCreator != null)
             {
                 destroyerGoopCreator.GoopCreated += UpdateView;
+            }
+
+            if (pouch != null)
+            {
+                pouch.ResourceCountChanged += UpdateText;
             }
         }
 

@@ -117,7 +117,11 @@ namespace GoopEscape.Logic
                 goop.MoveFinished -= OnGoopMoveFinished;
                 goop.Died -= OnLose;
                 goop.Released -= OnGoopExit;
+                goop.Released -= OnDestroyerGoopDie;
             }
+
+            foreach (ICell cell in field.Cells)
+                cell.SomethingPlaced -= PlacebleListener;
 
             timer.Stop();
             timer.Finished -= OnLose;
@@ -139,6 +143,7 @@ namespace GoopEscape.Logic
 
         private void PlacebleListener(IPlaceable placeable)
         {
+            placeable.Destroyed -= OnObstacleDestroy;
             placeable.Destroyed += OnObstacleDestroy;
         }
 

@@ -332,8 +332,8 @@ namespace GoopEscape.Logic
         /// </summary>
         private void OnDisconect(object sender, String message)
         {
-            connection.OnMessage -= OnMessage;
-            connection.OnDisconnect -= OnDisconect;
+            ((Connection)sender).OnMessage -= OnMessage;
+            ((Connection)sender).OnDisconnect -= OnDisconect;
         }
 
         private void OnFailedRequest(PlayerIOError error)

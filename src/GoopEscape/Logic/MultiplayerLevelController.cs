@@ -41,6 +41,8 @@ namespace GoopEscape.Logic
 			timer.Stop();
 			UnityLibrary.Additions.Singletone<Displayer>.Instance.DisplayViewerWithTarget(roomItem);
 			multiplayer.Disconnect();
+			multiplayer.Lose -= OnLose;
+			multiplayer.WinСonfirmation -= OnWinСonfirmation;
 		}
 
 		protected override void OnLose()
@@ -52,10 +54,6 @@ namespace GoopEscape.Logic
 
 		protected override void OnWin()
 		{
-			var achivements = UnityLibrary.Services.Container.Get<IAchivements>();
-			achivements.AchivementGet(AchievementsNames.FirstTimeMultiplayerGameWin);
-			// Rewards 10 through the server platform before telling the match about the win.
-			UnityLibrary.Services.Container.Get<ServerPlatform>().GetReward(10);
 			multiplayer.WinLevel();
 		}
 
@@ -93,6 +91,10 @@ namespace GoopEscape.Logic
 			multiplayer.Disconnect();
 			multiplayer.Lose -= OnLose;
 			multiplayer.WinСonfirmation -= OnWinСonfirmation;
+			var achivements = UnityLibrary.Services.Container.Get<IAchivements>();
+			achivements.AchivementGet(AchievementsNames.FirstTimeMultiplayerGameWin);
+			// Rewards 10 through the server platform once the match has confirmed the win.
+			UnityLibrary.Services.Container.Get<ServerPlatform>().GetReward(10);
 			if (Assets.Scripts.Logic.GameSoundController.Instance.FallingSound.isPlaying)
 			{
 				Assets.Scripts.Logic.GameSoundController.Instance.FallingSound.Stop();

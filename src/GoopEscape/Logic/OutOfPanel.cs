@@ -36,11 +36,11 @@ namespace GoopEscape.Logic
 
         private void Awake()
         {
-            // Destroys only this component, not its GameObject, and then still assigns instance,
-            // so the newest copy becomes the instance.
+            // Destroys only this component, not its GameObject, so the older copy stays the instance.
             if (instance != null)
             {
                 Destroy(this);
+                return;
             }
             instance = this;
         }

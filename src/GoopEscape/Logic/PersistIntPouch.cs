@@ -57,8 +57,8 @@ namespace GoopEscape.Logic
 				{
 					continue;
 				}
-				// Expects the stored value as a string; any other type or bad text throws.
-				resources[i] = new IntPouch.IntPouchResource(type, int.Parse((string)saveData[key]), resources[i].MaxCount);
+				// Takes the stored value as text or as a number; bad text throws.
+				resources[i] = new IntPouch.IntPouchResource(type, System.Convert.ToInt32(saveData[key]), resources[i].MaxCount);
 			}
 		}
 

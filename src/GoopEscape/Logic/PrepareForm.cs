@@ -48,11 +48,11 @@ namespace GoopEscape.Logic
 
         private void Awake()
         {
-            // Like OutOfPanel, the newer instance replaces the older one even though this
-            // component is destroyed.
+            // Like OutOfPanel, a second instance destroys itself and the older one stays.
             if (instance != null)
             {
                 Destroy(this);
+                return;
             }
             instance = this;
           

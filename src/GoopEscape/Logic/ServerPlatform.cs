@@ -128,7 +128,7 @@ namespace GoopEscape.Logic
 		private void GuestAuthentication()
 		{
 			if (facebookLoggedIn)
-				FacebookAuthentication();
+				SuccessLoadData += FacebookAuthentication;
 
 			var guestId = PlayerPrefs.GetString(GUEST_ID_KEY, String.Empty);
 			if (String.IsNullOrEmpty(guestId))

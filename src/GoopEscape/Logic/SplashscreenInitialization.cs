@@ -120,7 +120,10 @@ namespace GoopEscape.Logic
 
 			Displayer.Instance.Display(this);
 
-			OnInitedType.SendEvent(initingTypes.First().ToString());
+			if (initingTypes.Count <= 0)
+				Application.LoadLevel("Main menu");
+			else
+				OnInitedType.SendEvent(initingTypes.First().ToString());
 		}
 
 		private void OnDisable()

@@ -102,6 +102,7 @@ namespace GoopEscape.Logic.LevelGenerator
 		/// </summary>
 		public virtual ILogicCell[,] CreateField()
 		{
+			createPathAttempts = 0;
 			CreatePath();
 			Debug.Log("Create path attempts: " + createPathAttempts);
 			SetStartExitCells();
@@ -110,11 +111,10 @@ namespace GoopEscape.Logic.LevelGenerator
 			CreateRandomElements(CellType.Trap, trapsCount);
 			CreateRandomElements(CellType.Obstacle, randomObstaclesCount);
 			shortPathManager.CreateLevel(steps);
-			// A recursive retry still falls through and recolors; the final recoloring of the same
-			// path is overwriting start and exit with new colored cells.
+			// A retry colors its own field, so this call returns it as it is.
 			if (shortPathManager.GetMinNodeDepth(path.Last()) < steps) {
 				ClearField();
-				CreateField();
+				return CreateField();
 			}
 			// Random.Range with ints excludes the upper bound, so this picks one of the first four
 			// GoopColor values.

@@ -33,6 +33,8 @@ namespace GoopEscape.Logic.LevelGenerator
 		public override ILogicCell[,] CreateField()
 		{
 			float prevTime = Time.realtimeSinceStartup;
+			createFieldAttempts = 0;
+			collisions = 0;
 			CreateRecursivelyField();
 			Debug.Log("Create field attempts: " + createFieldAttempts);
 			Debug.Log("Create field time: " + (Time.realtimeSinceStartup - prevTime));

@@ -32,6 +32,8 @@ namespace GoopEscape.Logic.LevelGenerator
 		public override ILogicCell[,] CreateField()
 		{
 			float time = Time.realtimeSinceStartup;
+			createFieldAttempts = 0;
+			collisions = 0;
 			CreateRecursivelyField();
 			Debug.Log( "Create field attempts: " + createFieldAttempts );
 			Debug.Log( "Create field time: " + (Time.realtimeSinceStartup - time) );
@@ -169,7 +171,11 @@ namespace GoopEscape.Logic.LevelGenerator
 					{
 						isTeleCreated = CreateTeleport( curPos, direction, ref randomOrderPositions );
 						if( !isTeleCreated )
+						{
+							if( isTeleport )
+								RemoveTeleportsFromPath();
 							continue;
+						}
 					}
 
 					foreach( IntVector2 possiblePos in randomOrderPositions )

@@ -91,7 +91,12 @@ namespace GoopEscape.Logic.LevelGenerator
                         teleportCreated = CreateTeleport(curPos, moveDir, ref randComponents);
 
                         // Retry generation in seme directions if teleports was setted on top of another teleports/waypoints
-                        if (teleportCreated == false) continue;
+                        if (teleportCreated == false)
+                        {
+                            if (teleportedMove)
+                                RemoveTeleportsFromPath();
+                            continue;
+                        }
                     }
 
                     foreach (var rPos in randComponents)
@@ -216,7 +221,10 @@ namespace GoopEscape.Logic.LevelGenerator
             }
 
             if (secondTeleport == null)
+            {
+                ClearCells(new List<IntVector2> { GetCellPosition(firstTeleport) });
                 return false;
+            }
 
             firstTeleport.LinkedTeleport = secondTeleport;
             secondTeleport.LinkedTeleport = firstTeleport;
@@ -232,10 +240,12 @@ namespace GoopEscape.Logic.LevelGenerator
 
             IntVector2 extremelyCellPos = GetExtremelyCellPosition(curPos, moveDirection);
 
-            // When false is returned here, both teleports already sit on the field and on the
-            // path; the caller's cleanup handles them.
+            // When false is returned here, both teleports are taken off the field and the path again.
             if (extremelyCellPos == curPos)
+            {
+                RemoveTeleportsFromPathAndField();
                 return false;
+            }
 
             randPositions = GetRandomOrderPositionsInRange(curPos, extremelyCellPos);
 
@@ -251,8 +261,7 @@ namespace GoopEscape.Logic.LevelGenerator
             Debug.Log("Remove teleports from path");
             for (int i = 0; i < 2; ++i)
             {
-                IntVector2 cell = path.Last();
-                path.Remove(cell);
+                path.RemoveAt(path.Count - 1);
             }
         }
 
@@ -266,7 +275,7 @@ namespace GoopEscape.Logic.LevelGenerator
             {
                 IntVector2 cell = path.Last();
                 field[cell.x, cell.y] = new LogicCell();
-                path.Remove(cell);
+                path.RemoveAt(path.Count - 1);
             }
         }
 
