@@ -44,6 +44,7 @@ namespace ValviLix.UnityDatabase {
                 return null;
             }
             return tablesDatabase.Records
+                .Where(r => r != null)
                 .Select(r => r.Table)
                 .OfType<TTable>()
                 .FirstOrDefault();

@@ -50,7 +50,7 @@ namespace ValviLix.UnityTimers
 
       while (true)
       {
-        yield return new WaitForSeconds(Time.deltaTime);
+        yield return null;
 
         this.timeSpent += Time.deltaTime;
 
