@@ -42,6 +42,22 @@ namespace GoopEscape.Tests.Rules
             Assert.False(banner.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void AMessageShownFromAClosedMessagesCallbackStaysOpen()
+        {
+            var ui = new GameObject("ui");
+            var window = Add<MessageWindow>(ui);
+            ui.AddComponent<ViewersController>();
+            var followUp = new MessageWindow.MessageWindowData("Saved");
+            var first = new MessageWindow.MessageWindowData("Done", () => Displayer.Instance.Display(followUp));
+
+            Displayer.Instance.Display(first);
+            Displayer.Instance.Hide(first);
+            Assert.True(window.gameObject.activeSelf);
+            Displayer.Instance.Hide(followUp);
+            Assert.False(window.gameObject.activeSelf);
+        }
+
         private static T Add<T>(GameObject parent) where T : Component
         {
             var child = new GameObject(typeof(T).Name);

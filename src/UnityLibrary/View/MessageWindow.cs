@@ -61,15 +61,16 @@ namespace UnityLibrary.View
     }
 
     /// <summary>
-    /// Every hide path fires onClose. It must run before base.Hide because that clears Target. A
-    /// hide with no target fires nothing.
+    /// Every hide path fires onClose, after base.Hide, so a window that onClose shows stays shown.
+    /// A hide with no target fires nothing.
     /// </summary>
     public override void Hide()
     {
-      if (this.Target != null)
-        EventSender.SendEvent(this.Target.onClose);
-
+      var target = this.Target;
       base.Hide();
+
+      if (target != null)
+        EventSender.SendEvent(target.onClose);
     }
   }
 }
