@@ -31,5 +31,22 @@ namespace GoopEscape.Tests.Rules
             Assert.Equal(50, icon.width);
             Assert.Equal(new[] { "Ann", "Bob" }, friends.Select(f => f.userName));
         }
+
+        [Fact]
+        public void ALoginCompletesWhenTheLoaderIsAlreadyThere()
+        {
+            IKongregatePlatform first = new KongregatePlatform("key");
+            IKongregatePlatform second = new KongregatePlatform("key");
+            var completed = false;
+
+            first.Login(() => { });
+            EngineLoop.Run(0.1f);
+            second.Login(() => completed = true);
+            EngineLoop.Run(0.1f);
+
+            Assert.True(completed);
+            Assert.True(second.IsLoggedIn);
+            Assert.Equal("local-game-auth-token", second.AccessToken);
+        }
     }
 }

@@ -51,10 +51,10 @@ public sealed class KongregatePlatform : IKongregatePlatform
             {
                 kongregateLoader = new GameObject(KONGREGATE_LOADER_GO).AddComponent<KongregateLoader>();
                 GameObject.DontDestroyOnLoad(kongregateLoader);
-                kongregateLoader.Logined += OnLogined;
-                onLoginComplete = onComplete;
-                Application.ExternalEval("if(typeof(kongregateUnitySupport) != 'undefined'){ kongregateUnitySupport.initAPI('KongregateLoader', 'OnKongregateAPILoaded');};");
             }
+            kongregateLoader.Logined += OnLogined;
+            onLoginComplete = onComplete;
+            Application.ExternalEval("if(typeof(kongregateUnitySupport) != 'undefined'){ kongregateUnitySupport.initAPI('KongregateLoader', 'OnKongregateAPILoaded');};");
         }
 
         bool IKongregatePlatform.IsLoggedIn
@@ -112,6 +112,13 @@ public sealed class KongregatePlatform : IKongregatePlatform
                     {
                         JSONObject jsonData = JSONObject.Parse(data.text);
                         Dictionary<string, string> dict = new Dictionary<string, string>();
+
+                        if (jsonData == null || jsonData.GetArray(ITEMS_KEY) == null)
+                        {
+                            Debug.LogWarning(string.Format("KongregatePlatform: failed load items due to {0}", data.error ?? "unsuccessful reply"));
+                            EventSender.SendEvent(onGetItems, dict);
+                            return;
+                        }
 
                         foreach (var item in jsonData.GetArray(ITEMS_KEY))
                         {
