@@ -3,6 +3,7 @@ using System.Linq;
 using GoopEscape.Example;
 using GoopEscape.Helpers;
 using GoopEscape.Logic;
+using GoopEscape.View.Gui;
 using GooglePlayGames;
 using PlayerIOClient;
 using UnityEngine;
@@ -140,6 +141,18 @@ namespace GoopEscape.Tests.Trade
             var show = Player.Show();
             Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OponentName, show);
             Assert.Equal("the field takes no input now", Player.Execute(DragIntoATrap(show)));
+        }
+
+        [Fact]
+        public void TheDefeatWindowShownWithNoWinnerStillNamesTheRival()
+        {
+            LookForARival();
+            EngineLoop.Run(16f);
+            var defeat = EngineLoop.RootObjects.SelectMany(g => g.GetComponentsInChildren<MultiplayerLoseWindow>(true)).Single();
+
+            defeat.Show(null);
+
+            Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OponentName, Player.Show());
         }
 
         [Fact]

@@ -17,8 +17,7 @@ namespace GoopEscape.View.Gui
         private Image avatar;
 
         /// <summary>
-        /// Score and name come from the profile, not from target. Target.Avatar is read without a
-        /// null check on Target.
+        /// Score and name come from the profile, not from target. A null target shows no avatar.
         /// </summary>
         public override void Show(Logic.RoomItem target)
         {
@@ -32,7 +31,7 @@ namespace GoopEscape.View.Gui
 
             base.Show(target);
 
-            if (Target.Avatar != null)
+            if (Target != null && Target.Avatar != null)
             {
                 avatar.sprite = Target.Avatar;
                 // The avatar is set to 160x160 only when a sprite is supplied; otherwise the size
