@@ -1,6 +1,7 @@
 using System.Linq;
 using GoopEscape.Example;
 using GoopEscape.Logic;
+using GoopEscape.View;
 using OnePF;
 using UnityEngine;
 using UnityLibrary.Metagame.Pouch;
@@ -137,6 +138,19 @@ namespace GoopEscape.Tests.Trade
             EngineLoop.Run(Container.Get<VideoButtonController>().RestoreTime - 60f);
             Assert.Null(Player.Execute("click WatchVideo"));
             Assert.Equal(100, Pouch.GetResource((int)PouchKeys.Coins));
+        }
+
+        [Fact]
+        public void ASecondCoinLabelWakingLeavesTheShopsOwnLabelCounting()
+        {
+            StartGame();
+            // A second copy of the shop's window, with its coin label, wakes and destroys itself.
+            Object.Instantiate(ShopCoinViewer.Instance);
+            OpenShop();
+
+            Player.Execute("click WatchVideo");
+
+            Assert.Contains("[Shop] Coins: 50", Player.Show());
         }
 
         [Fact]

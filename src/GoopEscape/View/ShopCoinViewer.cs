@@ -22,13 +22,14 @@ namespace GoopEscape.View
         }
 
         /// <summary>
-        /// A second copy destroys its own GameObject, yet instance is still set to it afterwards.
+        /// A second copy destroys its own GameObject and leaves instance to the first.
         /// </summary>
         private void Awake()
         {
             if (instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
 
             instance = this;
