@@ -30,12 +30,15 @@ namespace GoopEscape.View
       /// The scroll limits scale with screen height. Example: a screen 1000 px high allows y from
       /// -4000 to 5000.
       /// </summary>
-      private float minGridPosY = -4f * Screen.height;
-        private float maxGridPosY = 5f * Screen.height;
+      private float minGridPosY;
+        private float maxGridPosY;
         private float deltaGridPos = 0.049f;
 
         private void Start()
         {
+            // Read here: Unity does not allow Screen in field initialisers.
+            minGridPosY = -4f * Screen.height;
+            maxGridPosY = 5f * Screen.height;
             Show();
         }
 
