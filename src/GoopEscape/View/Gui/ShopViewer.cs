@@ -264,6 +264,7 @@ namespace GoopEscape.View.Gui
                 DestroyObject(this.freeCoinsGameObject.gameObject);
             this.Target.ProductsGot -= OnProductGot;
             this.Target.GetProductsFailed -= OnGetProductsFailed;
+            this.Target.PurchaseSuccessful -= this.TargetOnPurchaseSuccessful;
             foreach (var v in this.viewers)
             {
                 v.Buy -= this.Target.Buy;
