@@ -26,6 +26,11 @@ namespace GoopEscape.Tests.Play
             Assert.Contains("(Play)", Line("[Menu]"));
             // A new player's stock: energy, hints, destroyer goops, coins, undos (PouchKeys order).
             Assert.Equal(new[] { 10, 5, 0, 0, 10 }, new[] { 0, 1, 2, 3, 4 }.Select(Pouch.GetResource));
+
+            // Back on the splash screen with every service ready, it goes straight on.
+            Application.LoadLevel(0);
+            EngineLoop.Run(1f);
+            Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
         }
 
         [Fact]

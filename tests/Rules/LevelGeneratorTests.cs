@@ -39,6 +39,15 @@ namespace GoopEscape.Tests.Rules
             var teleports = AssertTeleportPair(generator);
             Assert.All(teleports, t => Assert.Contains(generator.GetCellPosition(t), path));
             AssertColouredEnds(generator, new[] { path });
+
+            // On seed 177 the route takes the pair twice, after a try through it that was given up.
+            UnityEngine.Random.seed = 177;
+            generator = new TeleportLevelGenerator(6, 2, 3);
+            generator.CreateField();
+            path = generator.Path.ToList();
+            for (var i = 0; i + 1 < path.Count; i++)
+                Assert.True(path[i].x == path[i + 1].x || path[i].y == path[i + 1].y
+                    || (generator.GetCell(path[i]) as TeleportLogicCell)?.LinkedTeleport == generator.GetCell(path[i + 1]));
         }
 
         [Fact]
@@ -68,6 +77,11 @@ namespace GoopEscape.Tests.Rules
             AssertColouredEnds(generator, generator.Paths);
             Assert.All(generator.Paths, p => Assert.Equal(6, p.Count));
             AssertGoopsCollide(generator.Paths);
+
+            // The next field of the same generator has to find its own crossing.
+            UnityEngine.Random.seed = 11;
+            generator.CreateField();
+            AssertGoopsCollide(generator.Paths);
         }
 
         [Fact]
@@ -77,6 +91,10 @@ namespace GoopEscape.Tests.Rules
 
             AssertTeleportPair(generator);
             AssertColouredEnds(generator, generator.Paths);
+            AssertGoopsCollide(generator.Paths);
+
+            UnityEngine.Random.seed = 11;
+            generator.CreateField();
             AssertGoopsCollide(generator.Paths);
         }
 

@@ -50,6 +50,10 @@ namespace GoopEscape.Tests.Rules
 
             pouch.TryIncreaseResource((int)PouchKeys.Energy, 20);
             Assert.Equal(10, pouch.GetResource((int)PouchKeys.Energy));
+
+            // A count the record holds as a number loads as well as one held as text.
+            ((PersistIntPouch)pouch).Load(new Hashtable { { "Energy", 6 } });
+            Assert.Equal(6, pouch.GetResource((int)PouchKeys.Energy));
         }
     }
 }

@@ -2,6 +2,7 @@ using GoopEscape.Logic;
 using UnityEngine;
 using UnityLibrary.Metagame.Pouch;
 using UnityLibrary.Services;
+using UnityLibrary.Social;
 using Xunit;
 
 namespace GoopEscape.Tests.Rules
@@ -42,6 +43,26 @@ namespace GoopEscape.Tests.Rules
             vault.Refresh(null);
             EngineLoop.Run(0.1f);
             Assert.Equal(30, vault.Coins);
+        }
+
+        [Fact]
+        public void APlayerSignedInToFacebookAtTheStartTakesTheFacebookNameOverTheSavedOne()
+        {
+            StartGame();
+            Container.Get<PlayerProfile>().Name = "Ann";
+            Container.Get<SaveLoadService>().SaveAllData();
+            SocialManager.Instance.GetFacebook(f => f.Login());
+            EngineLoop.Run(0.1f);
+            try
+            {
+                Relaunch();
+                EngineLoop.Run(1f);
+                Assert.Equal("Player", Container.Get<PlayerProfile>().Name);
+            }
+            finally
+            {
+                SocialManager.Instance.GetFacebook(f => f.Logout());
+            }
         }
     }
 }

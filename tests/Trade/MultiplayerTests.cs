@@ -131,6 +131,26 @@ namespace GoopEscape.Tests.Trade
         }
 
         [Fact]
+        public void AMatchLostToTheRivalHasNoSayInTheNextMatch()
+        {
+            LookForARival();
+            EngineLoop.Run(136f);
+            Player.Execute("click Leave");
+            Player.Execute("back");
+            Player.Execute("click Multiplayer");
+            Player.Execute("click Play");
+            EngineLoop.Run(16f);
+            var coins = ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins);
+
+            var generator = SceneKit.Get(Object.FindObjectOfType<MultiplayerLevelInitializer>(), "levelGenerator");
+            FollowPaths(((dynamic)generator).Paths);
+
+            // The win is paid once, by this match.
+            Assert.Contains("[Win]", Player.Show());
+            Assert.Equal(coins + 10, ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins));
+        }
+
+        [Fact]
         public void ALonePlayersAiRivalFinishesTwoMinutesAfterTheStart()
         {
             LookForARival();

@@ -115,7 +115,6 @@ public sealed class KongregatePlatform : IKongregatePlatform
 
                         if (jsonData == null || jsonData.GetArray(ITEMS_KEY) == null)
                         {
-                            Debug.LogWarning(string.Format("KongregatePlatform: failed load items due to {0}", data.error ?? "unsuccessful reply"));
                             EventSender.SendEvent(onGetItems, dict);
                             return;
                         }
