@@ -71,6 +71,18 @@ namespace GoopEscape.Tests.Trade
             return null;
         }
 
+        /// <summary>Frees every goop along the paths the generator laid; gives the coins the win brought.</summary>
+        private static int WinTheMatch()
+        {
+            var pouch = (IPouch<int>)Container.Get<PersistIntPouch>();
+            var coins = pouch.GetResource((int)PouchKeys.Coins);
+            var generator = SceneKit.Get(Object.FindObjectOfType<MultiplayerLevelInitializer>(), "levelGenerator");
+            FollowPaths(((dynamic)generator).Paths);
+
+            Assert.Contains("[Win]", Player.Show());
+            return pouch.GetResource((int)PouchKeys.Coins) - coins;
+        }
+
         [Fact]
         public void ALonePlayerMeetsANamedAiOnTheArenaAndTeamChosen()
         {
@@ -140,14 +152,9 @@ namespace GoopEscape.Tests.Trade
             Player.Execute("click Multiplayer");
             Player.Execute("click Play");
             EngineLoop.Run(16f);
-            var coins = ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins);
-
-            var generator = SceneKit.Get(Object.FindObjectOfType<MultiplayerLevelInitializer>(), "levelGenerator");
-            FollowPaths(((dynamic)generator).Paths);
 
             // The win is paid once, by this match.
-            Assert.Contains("[Win]", Player.Show());
-            Assert.Equal(coins + 10, ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins));
+            Assert.Equal(10, WinTheMatch());
         }
 
         [Fact]
@@ -194,13 +201,8 @@ namespace GoopEscape.Tests.Trade
         {
             LookForARival();
             EngineLoop.Run(16f);
-            var coins = ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins);
 
-            var generator = SceneKit.Get(Object.FindObjectOfType<MultiplayerLevelInitializer>(), "levelGenerator");
-            FollowPaths(((dynamic)generator).Paths);
-
-            Assert.Contains("[Win]", Player.Show());
-            Assert.Equal(coins + 10, ((IPouch<int>)Container.Get<PersistIntPouch>()).GetResource((int)PouchKeys.Coins));
+            Assert.Equal(10, WinTheMatch());
             Assert.True(Container.Get<PlayerProfile>().MultiplayerScore > 0);
             Assert.NotNull(PlayGamesPlatform.Instance.GetAchievement("ACHIEVEMENT_ID_FIRST_MULTIPLAYER_WIN"));
         }
