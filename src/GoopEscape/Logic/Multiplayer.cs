@@ -327,8 +327,8 @@ namespace GoopEscape.Logic
         }
 
         /// <summary>
-        /// Unhooks handlers from the current connection so a later room does not also feed this
-        /// one.
+        /// Unhooks handlers from the connection that closed (the sender), so a later room does not
+        /// also feed this one.
         /// </summary>
         private void OnDisconect(object sender, String message)
         {
