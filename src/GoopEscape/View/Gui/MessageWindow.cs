@@ -36,16 +36,17 @@ namespace GoopEscape.View.Gui
         }
 
         /// <summary>
-        /// onClose is called before base.Hide, so it still sees this window's Target.
+        /// onClose is called after base.Hide, so a window that onClose shows stays shown.
         /// </summary>
         public override void Hide()
         {
-            if (Target != null)
-            {
-                Target.onClose.SendEvent();
-            }
-
+            var target = Target;
             base.Hide();
+
+            if (target != null)
+            {
+                target.onClose.SendEvent();
+            }
         }
 
         #endregion
