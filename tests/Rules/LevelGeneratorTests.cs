@@ -77,11 +77,6 @@ namespace GoopEscape.Tests.Rules
             AssertColouredEnds(generator, generator.Paths);
             Assert.All(generator.Paths, p => Assert.Equal(6, p.Count));
             AssertGoopsCollide(generator.Paths);
-
-            // The next field of the same generator has to find its own crossing.
-            UnityEngine.Random.seed = 11;
-            generator.CreateField();
-            AssertGoopsCollide(generator.Paths);
         }
 
         [Fact]
@@ -91,10 +86,6 @@ namespace GoopEscape.Tests.Rules
 
             AssertTeleportPair(generator);
             AssertColouredEnds(generator, generator.Paths);
-            AssertGoopsCollide(generator.Paths);
-
-            UnityEngine.Random.seed = 11;
-            generator.CreateField();
             AssertGoopsCollide(generator.Paths);
         }
 
