@@ -16,8 +16,7 @@ namespace ValviLix.UnityDatabase {
                 // Built once and cached. If the asset is missing, a database with a null master
                 // table is still cached and no reload is tried.
                 if(runtimeUnityDatabase == null) {
-                    var tablesDatabase = LoadTablesDatabase();
-                    runtimeUnityDatabase = new RuntimeUnityDatabase(tablesDatabase);
+                    runtimeUnityDatabase = new RuntimeUnityDatabase(LoadTablesDatabase());
                 }
                 return runtimeUnityDatabase;
             }

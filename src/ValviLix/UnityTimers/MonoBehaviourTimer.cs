@@ -22,13 +22,13 @@ namespace ValviLix.UnityTimers
     public void StartTimer()
     {
       this.gameObject.SetActive(true);
-      this.StartCoroutine(this.Step());
+      this.StartCoroutine(this.CountUp());
     }
 
     public void StartTimer(float delay, float step)
     {
       this.gameObject.SetActive(true);
-      this.StartCoroutine(this.Step(delay, step));
+      this.StartCoroutine(this.CountDown(delay, step));
     }
 
     public void StopTimer()
@@ -44,7 +44,7 @@ namespace ValviLix.UnityTimers
     /// <summary>
     /// Counts up by summing deltaTime and reports the running total through Elapsed, with no end.
     /// </summary>
-    private IEnumerator Step()
+    private IEnumerator CountUp()
     {
       this.timeSpent = 0;
 
@@ -62,7 +62,7 @@ namespace ValviLix.UnityTimers
     /// Counts down, reporting the time left through Elapsed. Example: delay 2.5, step 1 reports
     /// 2.5, 1.5, 0.5, then 0, followed by Finished.
     /// </summary>
-    private IEnumerator Step(float delay, float step)
+    private IEnumerator CountDown(float delay, float step)
     {
       this.timeLeft = delay;
       TimersHelper.SendEvent(this.Elapsed, this.timeLeft);
