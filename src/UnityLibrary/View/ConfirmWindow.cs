@@ -16,7 +16,7 @@ namespace UnityLibrary.View
       public readonly string message = string.Empty;
 
       public readonly string yesButtonText = "Yes";
-      public readonly string notButtonText = "No";
+      public readonly string noButtonText = "No";
 
       public readonly System.Action onYes = () => { };
       public readonly System.Action onNo = () => { };

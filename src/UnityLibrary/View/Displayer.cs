@@ -14,8 +14,8 @@ namespace UnityLibrary.View
     /// </summary>
     public event Action<object, IViewerTarget> DisplayTargetViewer = (a, b) => { };
     public event Action<Type> DisplayViewer = a => { };
-    public event Action<Type> Hided = a => { };
-    public event Action<object> TargetHided = a => { };
+    public event Action<Type> HideViewer = a => { };
+    public event Action<object> HideTargetViewer = a => { };
 
     public void Display(object target)
     {
@@ -34,7 +34,7 @@ namespace UnityLibrary.View
 
     public void Hide(Type viewerType)
     {
-      EventSender.SendEvent(this.Hided, viewerType);
+      EventSender.SendEvent(this.HideViewer, viewerType);
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ namespace UnityLibrary.View
     /// </summary>
     public void Hide(object target)
     {
-      EventSender.SendEvent(this.TargetHided, target);
+      EventSender.SendEvent(this.HideTargetViewer, target);
     }
   }
 }

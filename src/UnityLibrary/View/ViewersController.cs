@@ -12,7 +12,7 @@ namespace UnityLibrary.View
   public class ViewersController : MonoBehaviour
   {
     private readonly Dictionary<Type, ITargetViewer> targetViewers = new Dictionary<Type, ITargetViewer>();
-    private readonly Dictionary<Type, IViewer> simlpeViewers = new Dictionary<Type, IViewer>();
+    private readonly Dictionary<Type, IViewer> simpleViewers = new Dictionary<Type, IViewer>();
 
     /// <summary>
     /// Only the first viewer for each target type is registered. Later duplicates are still hidden
@@ -20,30 +20,30 @@ namespace UnityLibrary.View
     /// </summary>
     private void Awake()
     {
-      foreach (var viewers in this.gameObject.GetGenericComponentsInChildren<ITargetViewer>())
+      foreach (var viewer in this.gameObject.GetGenericComponentsInChildren<ITargetViewer>())
       {
-        if (!this.targetViewers.ContainsKey(viewers.TargetType))
-          this.targetViewers.Add(viewers.TargetType, viewers);
+        if (!this.targetViewers.ContainsKey(viewer.TargetType))
+          this.targetViewers.Add(viewer.TargetType, viewer);
 
-        if (viewers.HideOnAwake)
-          viewers.Hide();
+        if (viewer.HideOnAwake)
+          viewer.Hide();
       }
 
       // Simple viewers are keyed by concrete type. A viewer is skipped if that type is already a
       // target-viewer key.
-      foreach (var viewers in this.gameObject.GetGenericComponentsInChildren<IViewer>())
+      foreach (var viewer in this.gameObject.GetGenericComponentsInChildren<IViewer>())
       {
-        if (!this.simlpeViewers.ContainsKey(viewers.GetType()) && !this.targetViewers.ContainsKey(viewers.GetType()))
-          this.simlpeViewers.Add(viewers.GetType(), viewers);
+        if (!this.simpleViewers.ContainsKey(viewer.GetType()) && !this.targetViewers.ContainsKey(viewer.GetType()))
+          this.simpleViewers.Add(viewer.GetType(), viewer);
 
-        if (viewers.HideOnAwake)
-          viewers.Hide();
+        if (viewer.HideOnAwake)
+          viewer.Hide();
       }
 
       Displayer.Instance.DisplayTargetViewer += this.OnDisplayTargetViewer;
-      Displayer.Instance.Hided += this.OnSomethingNeedToHide;
+      Displayer.Instance.HideViewer += this.OnSomethingNeedToHide;
       Displayer.Instance.DisplayViewer += this.OnDisplaySimpleViewer;
-      Displayer.Instance.TargetHided += this.OnTargetHided;
+      Displayer.Instance.HideTargetViewer += this.OnHideTargetViewer;
     }
 
     /// <summary>
@@ -52,9 +52,9 @@ namespace UnityLibrary.View
     private void OnDestroy()
     {
       Displayer.Instance.DisplayTargetViewer -= this.OnDisplayTargetViewer;
-      Displayer.Instance.Hided -= this.OnSomethingNeedToHide;
+      Displayer.Instance.HideViewer -= this.OnSomethingNeedToHide;
       Displayer.Instance.DisplayViewer -= this.OnDisplaySimpleViewer;
-      Displayer.Instance.TargetHided -= this.OnTargetHided;
+      Displayer.Instance.HideTargetViewer -= this.OnHideTargetViewer;
     }
     
     /// <summary>
@@ -82,7 +82,7 @@ namespace UnityLibrary.View
     private void OnDisplaySimpleViewer(Type type)
     {
       IViewer viewer = null;
-      if (this.simlpeViewers.TryGetValue(type, out viewer))
+      if (this.simpleViewers.TryGetValue(type, out viewer))
         viewer.Show();
     }
 
@@ -100,7 +100,7 @@ namespace UnityLibrary.View
       else
       {
         IViewer simpleViewer = null;
-        if (this.simlpeViewers.TryGetValue(t, out simpleViewer))
+        if (this.simpleViewers.TryGetValue(t, out simpleViewer))
           simpleViewer.Hide();
       }
     }
@@ -109,7 +109,7 @@ namespace UnityLibrary.View
     /// Matches only by the runtime type of obj, and hides that viewer whatever target it currently
     /// shows.
     /// </summary>
-    private void OnTargetHided(object obj)
+    private void OnHideTargetViewer(object obj)
     {
       ITargetViewer viewer = null;
 
