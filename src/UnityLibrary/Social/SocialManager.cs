@@ -33,7 +33,7 @@ namespace UnityLibrary.Social
             }
 
             this.facebookRequests.Add(onReady);
-            if (!this.facebook.InInitislizationProcess)
+            if (!this.facebook.InInitializationProcess)
                 this.facebook.Init(this.OnFacebookInitEnded);
         }
 
@@ -42,7 +42,7 @@ namespace UnityLibrary.Social
             var requests = this.facebookRequests.ToArray();
             this.facebookRequests.Clear();
             foreach (var request in requests)
-                EventSender.SendEvent(request, (IFacebookPlatform)this.facebook);
+                EventSender.SendEvent(request, this.facebook);
         }
     }
 }

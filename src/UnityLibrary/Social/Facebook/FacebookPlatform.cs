@@ -59,7 +59,7 @@ namespace UnityLibrary.Social.Facebook
 		        {
 			        if(string.IsNullOrEmpty(result.Error))
 			        {
-			          FacebookRequestData response = FacebookUtil.DeserializeFacebookLoginResponce(result.Text);
+			          FacebookRequestData response = FacebookUtil.DeserializeFacebookLoginResponse(result.Text);
 			          if(response != null)
 			          {				          
 						  if(response.IsSuccess)
@@ -169,7 +169,7 @@ namespace UnityLibrary.Social.Facebook
 			        return;
 		        }
 
-		        FB.API(GetLeadeboardRequest, HttpMethod.GET, (result)=>
+		        FB.API(GetLeaderboardRequest, HttpMethod.GET, (result)=>
 		        {
 			        if(string.IsNullOrEmpty(result.Error))
 			        {
@@ -302,7 +302,7 @@ namespace UnityLibrary.Social.Facebook
 			    {
 				        if(string.IsNullOrEmpty(result.Error))
 				        {
-					       FacebookRequestData response = FacebookUtil.DeserializeFacebookInviteResponce(result.Text);
+					       FacebookRequestData response = FacebookUtil.DeserializeFacebookInviteResponse(result.Text);
 					       if(response != null)
 					       {
 						       if(response.IsSuccess)
@@ -353,7 +353,7 @@ namespace UnityLibrary.Social.Facebook
 		        {
 			        if(string.IsNullOrEmpty(result.Error))
 			         {
-				     FacebookRequestData response = FacebookUtil.DeserializeFacebookPaymentResponce(result.Text);
+				     FacebookRequestData response = FacebookUtil.DeserializeFacebookPaymentResponse(result.Text);
 				     if(response != null)
 				     {
 					     if(response.IsSuccess)
@@ -432,7 +432,7 @@ namespace UnityLibrary.Social.Facebook
 					        // passed to onComplete.
 					        if(result != null)
 					        {
-						       FacebookRequestData response = FacebookUtil.DeserializeFacebookShareResponce(result.Text);
+						       FacebookRequestData response = FacebookUtil.DeserializeFacebookShareResponse(result.Text);
 						        Debug.Log("FacebookPlatform: share sent! " + result.Text);
 						        EventSender.SendEvent(onComplete, response);
 					        }
@@ -454,9 +454,9 @@ namespace UnityLibrary.Social.Facebook
 			get { return initialized; }
 		}
 
-		public bool InInitislizationProcess
+		public bool InInitializationProcess
 		{
-			get { return inInitislizationProcess; }
+			get { return inInitializationProcess; }
 		}
 
 		/// <summary>
@@ -472,16 +472,16 @@ namespace UnityLibrary.Social.Facebook
 				return;
 			}
 
-			if (inInitislizationProcess) return;
+			if (inInitializationProcess) return;
 
 			Debug.Log("FacebookPlatform: initialization...");
-			inInitislizationProcess = true;
+			inInitializationProcess = true;
 
 			FB.Init(()=>
 			        {
 				Debug.Log("FacebookPlatform: initialized!");
 				initialized = true;
-				inInitislizationProcess = false;
+				inInitializationProcess = false;
 				EventSender.SendEvent(onComplete);
 			});
 		}
@@ -493,14 +493,14 @@ namespace UnityLibrary.Social.Facebook
 		private const string LoginPermissions = "email,publish_actions,user_friends";
 		private const string PostMyScoreRequest = "/me/scores";
 		private const string ProfileRequest = "/me?fields=id,name";
-		private const string GetLeadeboardRequest = "app/scores?fields=score,user";
+		private const string GetLeaderboardRequest = "app/scores?fields=score,user";
 		private const string FriendsRequest = "/me/friends?fields=id,name,installed";
 		private const string ScoreField = "score";
 		private const int PictureWidth = 150;
 		private const int PictureHeight = 150;
 
 		private bool initialized;
-		private bool inInitislizationProcess;
+		private bool inInitializationProcess;
 
 		/// <summary>
 		/// Shared precondition for every action except Login: the SDK must be initialized and the

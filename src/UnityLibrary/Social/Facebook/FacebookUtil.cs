@@ -219,11 +219,11 @@ namespace UnityLibrary.Social.Facebook {
         }
 
         /// <summary>
-        /// Deserializes the facebook invite responce.
+        /// Deserializes the facebook invite response.
         /// </summary>
-        /// <returns>The facebook invite responce.</returns>
+        /// <returns>The facebook invite response.</returns>
         /// <param name="json">Json.</param>
-        public static FacebookRequestData DeserializeFacebookInviteResponce(string json)
+        public static FacebookRequestData DeserializeFacebookInviteResponse(string json)
         {
             var dictionary = Json.Deserialize(json) as Dictionary<string, object>;
 
@@ -235,7 +235,7 @@ namespace UnityLibrary.Social.Facebook {
                 // so it wins over "cancelled" when both are present.
                 if (dictionary.TryGetValue(RequestKey, out objects))
                 {
-                    var responce = new FacebookRequestData(false, true);
+                    var response = new FacebookRequestData(false, true);
 
                     // The result is ignored. If "to" is absent, objects becomes null and Ids is
                     // left unset.
@@ -247,12 +247,10 @@ namespace UnityLibrary.Social.Facebook {
                     {
                         // Each recipient id must be numeric text. double.Parse throws on anything
                         // else, so one bad id aborts the whole call.
-                        var idList = ids.Select(id => double.Parse(id.ToString())).ToList();
-
-                        responce.Ids = idList;
+                        response.Ids = ids.Select(id => double.Parse(id.ToString())).ToList();
                     }
 
-                    return responce;
+                    return response;
                 }
                 else if (dictionary.TryGetValue(CancelledKey, out objects))
                 {
@@ -268,11 +266,11 @@ namespace UnityLibrary.Social.Facebook {
         }
 
         /// <summary>
-        /// Deserializes the facebook payment responce.
+        /// Deserializes the facebook payment response.
         /// </summary>
-        /// <returns>The facebook payment responce.</returns>
+        /// <returns>The facebook payment response.</returns>
         /// <param name="json">Json.</param>
-        public static FacebookRequestData DeserializeFacebookPaymentResponce(string json)
+        public static FacebookRequestData DeserializeFacebookPaymentResponse(string json)
         {
             var dictionary = Json.Deserialize(json) as Dictionary<string, object>;
 
@@ -298,11 +296,11 @@ namespace UnityLibrary.Social.Facebook {
         }
 
         /// <summary>
-        /// Deserializes the facebook login responce.
+        /// Deserializes the facebook login response.
         /// </summary>
-        /// <returns>The facebook login responce.</returns>
+        /// <returns>The facebook login response.</returns>
         /// <param name="json">Json.</param>
-        public static FacebookRequestData DeserializeFacebookLoginResponce(string json)
+        public static FacebookRequestData DeserializeFacebookLoginResponse(string json)
         {
             var dictionary = Json.Deserialize(json) as Dictionary<string, object>;
 
@@ -366,11 +364,11 @@ namespace UnityLibrary.Social.Facebook {
         }
 
         /// <summary>
-        /// Deserializes the facebook share responce.
+        /// Deserializes the facebook share response.
         /// </summary>
-        /// <returns>The facebook share responce.</returns>
+        /// <returns>The facebook share response.</returns>
         /// <param name="json">Json.</param>
-        public static FacebookRequestData DeserializeFacebookShareResponce(string json)
+        public static FacebookRequestData DeserializeFacebookShareResponse(string json)
         {
             var dictionary = Json.Deserialize(json) as Dictionary<string, object>;
 

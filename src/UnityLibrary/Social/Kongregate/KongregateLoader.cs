@@ -7,7 +7,7 @@ namespace UnityLibrary.Social.Kongregate
 
 public sealed class KongregateLoader : MonoBehaviour 
     {
-        public event Action<LoginData> Logined = (a) => { };
+        public event Action<LoginData> LoggedIn = (a) => { };
 
         public struct LoginData
         {
@@ -110,7 +110,7 @@ public sealed class KongregateLoader : MonoBehaviour
             data.Username = userInfoSplit[1];
             data.GameAccessToken = userInfoSplit[2];
 
-            EventSender.SendEvent(Logined, data);
+            EventSender.SendEvent(LoggedIn, data);
 
             Application.ExternalEval(@"
 			// Extern the JS Kongregate API

@@ -52,7 +52,7 @@ public sealed class KongregatePlatform : IKongregatePlatform
                 kongregateLoader = new GameObject(KONGREGATE_LOADER_GO).AddComponent<KongregateLoader>();
                 GameObject.DontDestroyOnLoad(kongregateLoader);
             }
-            kongregateLoader.Logined += OnLogined;
+            kongregateLoader.LoggedIn += OnLoggedIn;
             onLoginComplete = onComplete;
             Application.ExternalEval("if(typeof(kongregateUnitySupport) != 'undefined'){ kongregateUnitySupport.initAPI('KongregateLoader', 'OnKongregateAPILoaded');};");
         }
@@ -141,9 +141,9 @@ public sealed class KongregatePlatform : IKongregatePlatform
             }
         }
 
-        private void OnLogined(KongregateLoader.LoginData data)
+        private void OnLoggedIn(KongregateLoader.LoginData data)
         {
-            kongregateLoader.Logined -= OnLogined;
+            kongregateLoader.LoggedIn -= OnLoggedIn;
             isLoggedIn = true;
             userId = data.UserId;
             username = data.Username;
