@@ -12,7 +12,7 @@ namespace GoopEscape.Logic
 {
     /// <summary>
     /// Lets the player drop a destroyer goop on the field by clicking while the creator is active;
-    /// each drop costs one unit of resource 2 from the persistent pouch.
+    /// each drop costs one unit of the DestroyerGoop resource from the persistent pouch.
     /// </summary>
     public class DestroyerGoopCreator : MonoBehaviour, IPointerClickHandler
     {
@@ -55,8 +55,8 @@ namespace GoopEscape.Logic
             IsCreatorActive = false;
             // The decrease result is not checked, so the goop is placed even when the stock is
             // empty.
-            pouch.TryDecreaseResource(2, 1);
-            GoopsCount = pouch.GetResource(2);
+            pouch.TryDecreaseResource((int)PouchKeys.DestroyerGoop, 1);
+            GoopsCount = pouch.GetResource((int)PouchKeys.DestroyerGoop);
 
             // Saves right away so the spent resource persists if the game closes.
             Container.Get<SaveLoadService>().SaveAllData();
@@ -76,7 +76,7 @@ namespace GoopEscape.Logic
             IsCreatorActive = false;
             if (pouch != null)
             {
-                GoopsCount = pouch.GetResource(2);
+                GoopsCount = pouch.GetResource((int)PouchKeys.DestroyerGoop);
             }
             DoAction();
         }

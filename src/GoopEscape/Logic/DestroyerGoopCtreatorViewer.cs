@@ -96,7 +96,7 @@ namespace GoopEscape.Logic
 
             stateImage.color = destroyerGoopCreator.IsCreatorActive ? ActiveColor : Color.white;
 
-            destroyerGoopCreator.GoopsCount = pouch.GetResource(2);
+            destroyerGoopCreator.GoopsCount = pouch.GetResource((int)PouchKeys.DestroyerGoop);
 
             // With an empty stock and the free goop unused, the count shows 1 so one free drop is
             // offered.

@@ -28,7 +28,7 @@ namespace GoopEscape.Logic
 			{
 				if (pouch != null)
 				{
-					return pouch.GetResource(0);
+					return pouch.GetResource((int)PouchKeys.Energy);
 				}
 				return 0;
 			}
@@ -62,11 +62,11 @@ namespace GoopEscape.Logic
 			pouch = Container.Get<PersistIntPouch>();
 			// Only on first creation is the resource added, filled and subscribed to, so
 			// EnergyChanged is raised only then.
-			if (pouch != null && !pouch.HasResource(0))
+			if (pouch != null && !pouch.HasResource((int)PouchKeys.Energy))
 			{
-				pouch.AddResource(0);
-				pouch.SetMaxResourceCount(0, MAX_ENERGY_COUNT);
-				pouch.TryIncreaseResource(0, MAX_ENERGY_COUNT);
+				pouch.AddResource((int)PouchKeys.Energy);
+				pouch.SetMaxResourceCount((int)PouchKeys.Energy, MAX_ENERGY_COUNT);
+				pouch.TryIncreaseResource((int)PouchKeys.Energy, MAX_ENERGY_COUNT);
 				pouch.ResourceCountChanged += OnPouch;
 			}
 		}
@@ -81,13 +81,13 @@ namespace GoopEscape.Logic
 				return;
 			}
 
-			if (pouch.GetResource(0) < MAX_ENERGY_COUNT)
+			if (pouch.GetResource((int)PouchKeys.Energy) < MAX_ENERGY_COUNT)
 			{
 				passedSeconds += (float)(DateTime.UtcNow - lastDateTime).TotalSeconds;
 				// e.g. 2500s gives 2 points and carries 100s toward the next.
 				var restoredAmount = (int)(passedSeconds / RESTORE_TIME);
 				passedSeconds = passedSeconds % RESTORE_TIME;
-				pouch.TryIncreaseResource(0, restoredAmount);
+				pouch.TryIncreaseResource((int)PouchKeys.Energy, restoredAmount);
 			}
 			else
 			{
@@ -117,7 +117,7 @@ namespace GoopEscape.Logic
 
 		private void OnPouch(int id, int count)
 		{
-			if (id == 0)
+			if (id == (int)PouchKeys.Energy)
 			{
 				EventSender.SendEvent(EnergyChanged, count);
 			}

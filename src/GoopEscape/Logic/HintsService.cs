@@ -50,8 +50,8 @@ namespace GoopEscape.Logic
 		public void ShowHints()
 		{
 			IPouch<int> pouch = UnityLibrary.Services.Container.Get<PersistIntPouch>();
-			// Resource 1 is the hint count; each opening of hints spends one.
-			if (!pouch.TryDecreaseResource(1, 1))
+			// The Hints resource is the hint count; each opening of hints spends one.
+			if (!pouch.TryDecreaseResource((int)PouchKeys.Hints, 1))
 			{
 				OutOfPanel.Inastance.HintsEnded();
 				return;

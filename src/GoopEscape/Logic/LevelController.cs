@@ -203,8 +203,8 @@ namespace GoopEscape.Logic
         public void UndoStep()
         {
             IPouch<int> pouch = Container.Get<PersistIntPouch>();
-            // Undo needs at least one unit of resource 4, but nothing here takes that unit away.
-            if (pouch.GetResource(4) < 1)
+            // Undo needs at least one Undo unit, but nothing here takes that unit away.
+            if (pouch.GetResource((int)PouchKeys.Undo) < 1)
             {
                 OutOfPanel.Inastance.UndoEnded();
                 return;

@@ -13,9 +13,9 @@ namespace GoopEscape.Logic
         public void OnRestart()
         {
             IPouch<int> pouch = Container.Get<PersistIntPouch>();
-            // A restart costs one unit of resource 0; with no pouch or too little, the
+            // A restart costs one Energy unit; with no pouch or too little, the
             // out-of-energy panel appears instead.
-            if (pouch != null && pouch.TryDecreaseResource(0, 1))
+            if (pouch != null && pouch.TryDecreaseResource((int)PouchKeys.Energy, 1))
             {
                 // The save and counter update follow the load call; in Unity the scene switch is
                 // deferred to the end of the frame, so they still run in this scene.

@@ -6,7 +6,7 @@ namespace GoopEscape.View.Gui {
     using UnityLibrary.Metagame.Pouch;
 
     /// <summary>
-    /// Shows the count of pouch resource 4 on the undo button and follows its changes while
+    /// Shows the count of the pouch's Undo resource on the undo button and follows its changes while
     /// visible.
     /// </summary>
     public class UndoButtonViewer : UnityLibrary.View.BaseViewer {
@@ -19,7 +19,7 @@ namespace GoopEscape.View.Gui {
         /// The pouch resource whose count the button shows.
         /// </summary>
         protected virtual int ResourceId {
-            get { return 4; }
+            get { return (int)PouchKeys.Undo; }
         }
 
         public override void Show() {
