@@ -26,7 +26,7 @@ namespace GoopEscape.Tests.Rules
             Container.Add(new Achievements());
             Assert.Null(PlayGamesPlatform.Instance.GetAchievement(id));
 
-            Container.Get<IAchivements>().AchivementGet(AchievementsNames.ReachedLevel175);
+            Container.Get<IAchivements>().AchievementGet(AchievementsNames.ReachedLevel175);
             EngineLoop.Run(0.1f);
 
             Assert.True(PlayGamesPlatform.Instance.GetAchievement(id).IsUnlocked);

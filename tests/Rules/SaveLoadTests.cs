@@ -14,7 +14,7 @@ namespace GoopEscape.Tests.Rules
         {
             StartGame();
             var server = Container.Get<ServerPlatform>();
-            Assert.True(server.IsLoginedAsGuest);
+            Assert.True(server.IsLoggedInAsGuest);
             Assert.True(Container.Get<SaveLoadService>().IsLoadedData);
 
             IPouch<int> pouch = Container.Get<PersistIntPouch>();

@@ -97,7 +97,7 @@ namespace GoopEscape.Tests.Trade
 
             // Nobody else comes: the room starts after 5 s and the AI's name shows for 3 s.
             EngineLoop.Run(7.5f);
-            var rival = Container.Get<PlayerProfile>().OponentName;
+            var rival = Container.Get<PlayerProfile>().OpponentName;
             Assert.Contains(rival, new[] { "Alfred", "Peter", "Jonathan", "Tessa", "Jenny", "Marla" });
             Assert.Contains("Rival: " + rival, Player.Show());
             EngineLoop.Run(3f);
@@ -115,7 +115,7 @@ namespace GoopEscape.Tests.Trade
             var rival = new Rival("guestrival");
             EngineLoop.Run(9f);
             Assert.Equal(Scenes.MultiplayerLevel, Application.loadedLevelName);
-            Assert.Equal("Guest", Container.Get<PlayerProfile>().OponentName);
+            Assert.Equal("Guest", Container.Get<PlayerProfile>().OpponentName);
             var mine = FieldOf(Player.Show());
 
             // The rival's device builds the level from the seed the room sent it.
@@ -166,7 +166,7 @@ namespace GoopEscape.Tests.Trade
 
             EngineLoop.Run(10f);
             var show = Player.Show();
-            Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OponentName, show);
+            Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OpponentName, show);
             Assert.Equal("the field takes no input now", Player.Execute(DragIntoATrap(show)));
         }
 
@@ -179,7 +179,7 @@ namespace GoopEscape.Tests.Trade
 
             defeat.Show(null);
 
-            Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OponentName, Player.Show());
+            Assert.Contains("[Defeat] Winner: " + Container.Get<PlayerProfile>().OpponentName, Player.Show());
         }
 
         [Fact]

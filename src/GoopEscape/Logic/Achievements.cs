@@ -13,10 +13,10 @@ namespace GoopEscape.Logic
     public class Achievements : IAchivements, IService
     {
         /// <summary>
-        /// A name with no entry here is silently ignored by AchivementGet, so every new
+        /// A name with no entry here is silently ignored by AchievementGet, so every new
         /// AchievementsNames value needs a row.
         /// </summary>
-        private Dictionary<AchievementsNames, string> achivementsDictionaty = new Dictionary<AchievementsNames, string>
+        private Dictionary<AchievementsNames, string> achievementsDictionary = new Dictionary<AchievementsNames, string>
         {
             {AchievementsNames.FirstTimeUseHint, "ACHIEVEMENT_ID_FIRST_TIME_USE_HINT"},
             {AchievementsNames.FirstTimeUseUndo,"ACHIEVEMENT_ID_FIRST_TIME_USE_UNDO"},
@@ -33,12 +33,12 @@ namespace GoopEscape.Logic
             {AchievementsNames.UnlockedTeams,"ACHIEVEMENT_ID_UNLOCKED_TEAMS"}
         };
 
-        void IAchivements.AchivementGet(AchievementsNames achivementName)
+        void IAchivements.AchievementGet(AchievementsNames achievementName)
         {
             // Unknown names are skipped rather than throwing.
-            if (achivementsDictionaty.ContainsKey(achivementName))
+            if (achievementsDictionary.ContainsKey(achievementName))
             {
-                ReportProgres(achivementsDictionaty[achivementName]);
+                ReportProgress(achievementsDictionary[achievementName]);
             }
         }
 
@@ -54,16 +54,16 @@ namespace GoopEscape.Logic
             }
         }
 
-        private void ReportProgres(string achivementId)
+        private void ReportProgress(string achievementId)
         {
             // Progress 100 marks the achievement fully unlocked; the result arrives later in the
             // callback and is only logged, never retried.
-            UnityEngine.Social.ReportProgress(achivementId, 100.0f, (success) =>
+            UnityEngine.Social.ReportProgress(achievementId, 100.0f, (success) =>
             {
                 if (success)
                 {
                     UnityEngine.Debug.Log("AndroidAchivement: Succes achivement");
-                    UnityEngine.Debug.Log(achivementId);
+                    UnityEngine.Debug.Log(achievementId);
                 }
                 else
                 {

@@ -92,7 +92,7 @@ namespace GoopEscape.Logic
 
             foreach (var placeable in placeables)
             {
-                ICell cell = field.GetCell((Vector2)placeable.transform.position);
+                ICell cell = field.GetCell(placeable.transform.position);
                 if (cell != null)
                 {
                     cell.Place(placeable);

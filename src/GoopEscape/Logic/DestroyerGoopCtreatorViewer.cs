@@ -114,7 +114,7 @@ namespace GoopEscape.Logic
             // With no goops left, opens the out-of-goops panel instead of toggling.
             if (destroyerGoopCreator.GoopsCount <= 0)
             {
-                OutOfPanel.Inastance.GoopEnded();
+                OutOfPanel.Instance.GoopEnded();
                 return;
             }
 

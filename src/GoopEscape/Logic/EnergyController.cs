@@ -146,8 +146,7 @@ namespace GoopEscape.Logic
 		{
 			if (saveData.ContainsKey(lastTimeKey))
 			{
-				var dateToBinary = Convert.ToInt64(saveData[lastTimeKey]);
-				lastDateTime = DateTime.FromBinary(dateToBinary);
+				lastDateTime = DateTime.FromBinary(Convert.ToInt64(saveData[lastTimeKey]));
 			}
 			// Credits energy for the time spent offline since the saved moment.
 			UpdateTime();

@@ -30,7 +30,7 @@ namespace GoopEscape.Logic
 		[SerializeField]
 		private LevelController levelController;
 
-		public int HiintsCount
+		public int HintsCount
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace GoopEscape.Logic
 			// The Hints resource is the hint count; each opening of hints spends one.
 			if (!pouch.TryDecreaseResource((int)PouchKeys.Hints, 1))
 			{
-				OutOfPanel.Inastance.HintsEnded();
+				OutOfPanel.Instance.HintsEnded();
 				return;
 			}
 			if (!Assets.Scripts.Logic.GameSoundController.Instance.TapSound.isPlaying)
@@ -62,8 +62,7 @@ namespace GoopEscape.Logic
 			}
 			// Saved at once so the spent hint persists even if the game closes.
 			UnityLibrary.Services.Container.Get<SaveLoadService>().SaveAllData();
-			var achivements = UnityLibrary.Services.Container.Get<IAchivements>();
-			achivements.AchivementGet(AchievementsNames.FirstTimeUseHint);
+			UnityLibrary.Services.Container.Get<IAchivements>().AchievementGet(AchievementsNames.FirstTimeUseHint);
 			inputBlocker.SetActive(true);
 			Singletone<Displayer>.Instance.Display(this);
 			ShowHint();

@@ -8,7 +8,7 @@ namespace GoopEscape.Logic
     /// </summary>
     public class InfoPanel : MonoBehaviour
     {
-        public static InfoPanel Inastance { get; private set; }
+        public static InfoPanel Instance { get; private set; }
 
         [SerializeField]
         private GameObject panel;
@@ -20,7 +20,7 @@ namespace GoopEscape.Logic
         /// </summary>
         private void Awake()
         {
-            Inastance = this;
+            Instance = this;
         }
 
         public void ShowInfo(string info)

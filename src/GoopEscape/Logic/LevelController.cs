@@ -14,8 +14,6 @@ using UnityLibrary.Metagame.Pouch;
 using UnityLibrary.Services;
 using UnityLibrary.View;
 
-using ProgresStep = GoopEscape.Logic.Steps.GoopStep;
-
 namespace GoopEscape.Logic
 {
     /// <summary>
@@ -41,11 +39,11 @@ namespace GoopEscape.Logic
         private readonly GameObject inputBlocker;
         private readonly StarController starController;
 
-        private readonly Stack<ProgresStep> stepsStack = new Stack<ProgresStep>();
+        private readonly Stack<GoopStep> stepsStack = new Stack<GoopStep>();
 
         private ICell previousCell;
-        private IPlaceable destroyebleObstacle;
-        private ICell destroyebleObstacleCell;
+        private IPlaceable destroyedObstacle;
+        private ICell destroyedObstacleCell;
         private float timeLeft = GAME_TIME;
         private int score;
 
@@ -92,12 +90,11 @@ namespace GoopEscape.Logic
             Singletone<Displayer>.Instance.Display(timer);
             Singletone<Displayer>.Instance.Display(Container.Get<EnergyController>(new EnergyController()));
 
-            IEnumerable<ICell> cells = field.Cells;
-            foreach (ICell cell in cells)
+            foreach (ICell cell in field.Cells)
             {
                 // Every placed object gets a destroy listener so a destroyed obstacle can be
                 // recorded in the next undo step.
-                cell.SomethingPlaced += PlacebleListener;
+                cell.SomethingPlaced += PlaceableListener;
             }
         }
 
@@ -121,7 +118,7 @@ namespace GoopEscape.Logic
             }
 
             foreach (ICell cell in field.Cells)
-                cell.SomethingPlaced -= PlacebleListener;
+                cell.SomethingPlaced -= PlaceableListener;
 
             timer.Stop();
             timer.Finished -= OnLose;
@@ -141,7 +138,7 @@ namespace GoopEscape.Logic
 
         #endregion
 
-        private void PlacebleListener(IPlaceable placeable)
+        private void PlaceableListener(IPlaceable placeable)
         {
             placeable.Destroyed -= OnObstacleDestroy;
             placeable.Destroyed += OnObstacleDestroy;
@@ -206,13 +203,13 @@ namespace GoopEscape.Logic
             // Undo needs at least one Undo unit, but nothing here takes that unit away.
             if (pouch.GetResource((int)PouchKeys.Undo) < 1)
             {
-                OutOfPanel.Inastance.UndoEnded();
+                OutOfPanel.Instance.UndoEnded();
                 return;
             }
 
             if (stepsStack.Count > 0)
             {
-                ProgresStep step = stepsStack.Pop();
+                GoopStep step = stepsStack.Pop();
                 IGoop goop = step.Placeable as IGoop;
                 if (goop != null)
                 {
@@ -226,7 +223,7 @@ namespace GoopEscape.Logic
                 }
 
                 step.Undo();
-                Container.Get<IAchivements>().AchivementGet(AchievementsNames.FirstTimeUseUndo);
+                Container.Get<IAchivements>().AchievementGet(AchievementsNames.FirstTimeUseUndo);
                 // Each undone move takes one step off, so Stars is computed on the undone count.
                 stepCounter.Steps--;
             }
@@ -328,30 +325,30 @@ namespace GoopEscape.Logic
 
         private void CheckAchievement(int levelIndex)
         {
-            IAchivements achivementService = Container.Get<IAchivements>();
+            IAchivements achievementService = Container.Get<IAchivements>();
 
             switch (levelIndex)
             {
                 case 25:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel25);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel25);
                     break;
                 case 50:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel50);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel50);
                     break;
                 case 75:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel75);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel75);
                     break;
                 case 100:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel100);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel100);
                     break;
                 case 125:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel125);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel125);
                     break;
                 case 150:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel150);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel150);
                     break;
                 case 175:
-                    achivementService.AchivementGet(AchievementsNames.ReachedLevel175);
+                    achievementService.AchievementGet(AchievementsNames.ReachedLevel175);
                     break;
                 default:
                     break;
@@ -372,15 +369,13 @@ namespace GoopEscape.Logic
                 CheckAchievement(profile.LastLevelIndex);
 
                 // Получаем сумму баллов со всех уровней
-                IEnumerable<Data.Levels.LevelData> levels = profile.LevelsManager.Levels;
-                foreach (Data.Levels.LevelData level in levels)
+                foreach (Data.Levels.LevelData level in profile.LevelsManager.Levels)
                 {
                     totalScore += level.Score;
                 }
             }
 
-            var googlePlatform = GooglePlayGames.PlayGamesPlatform.Instance;
-            googlePlatform.ReportScore(
+            GooglePlayGames.PlayGamesPlatform.Instance.ReportScore(
                 totalScore,
                 LEADERBOARD_KEY,
                 (bool s) => { });
@@ -399,18 +394,18 @@ namespace GoopEscape.Logic
             previousCell = field.GetCell(position);
             // Cleared per move so a destroyed obstacle is tied only to the move during which it
             // was destroyed.
-            destroyebleObstacle = null;
-            destroyebleObstacleCell = null;
+            destroyedObstacle = null;
+            destroyedObstacleCell = null;
         }
 
         private void OnObstacleDestroy(IPlaceable placeable, Vector3 position)
         {
-            destroyebleObstacle = placeable;
-            if (!destroyableObstacles.Contains(destroyebleObstacle))
+            destroyedObstacle = placeable;
+            if (!destroyableObstacles.Contains(destroyedObstacle))
             {
-                destroyableObstacles.Add(destroyebleObstacle);
+                destroyableObstacles.Add(destroyedObstacle);
             }
-            destroyebleObstacleCell = field.GetCell(position);
+            destroyedObstacleCell = field.GetCell(position);
         }
 
         private void OnGoopMoveFinished(Vector3 position, IPlaceable placeable)
@@ -427,7 +422,7 @@ namespace GoopEscape.Logic
             {
                 if (previousCell != null && previousCell != curCell)
                 {
-                    StepPopOnStack(previousCell, curCell, placeable, destroyebleObstacle, destroyebleObstacleCell);
+                    PushStep(previousCell, curCell, placeable, destroyedObstacle, destroyedObstacleCell);
                 }
 
                 goop.Die();
@@ -447,7 +442,7 @@ namespace GoopEscape.Logic
 
                 if (previousCell != null && previousCell != curCell && goop != null)
                 {
-                    StepPopOnStack(previousCell, curCell, placeable, destroyebleObstacle, destroyebleObstacleCell);
+                    PushStep(previousCell, curCell, placeable, destroyedObstacle, destroyedObstacleCell);
                 }
             }
         }
@@ -461,7 +456,7 @@ namespace GoopEscape.Logic
             {
                 // An escape is stored with a null target cell, so undo can restore the goop to
                 // previousCell.
-                StepPopOnStack(previousCell, null, placeable, destroyebleObstacle, destroyebleObstacleCell);
+                PushStep(previousCell, null, placeable, destroyedObstacle, destroyedObstacleCell);
             }
             releasedGoops.Add(goop.Color);
             // Win fires when the number of released colours equals the number of goops at the
@@ -472,7 +467,7 @@ namespace GoopEscape.Logic
             }
         }
 
-        private void StepPopOnStack(ICell prevCell, ICell curCell, IPlaceable placeable, IPlaceable tdestroyebleObstacle, ICell tdestroyebleObstacleCell)
+        private void PushStep(ICell prevCell, ICell curCell, IPlaceable placeable, IPlaceable destroyedObstacle, ICell destroyedObstacleCell)
         {
             // Counted before the destroyer is stripped, so a destroyer move still costs a step.
             stepCounter.Steps++;
@@ -481,7 +476,7 @@ namespace GoopEscape.Logic
             if (placeable is GoopDestroyer)
                 placeable = null;
 
-            stepsStack.Push(new ProgresStep(prevCell, curCell, placeable, tdestroyebleObstacle, tdestroyebleObstacleCell));
+            stepsStack.Push(new GoopStep(prevCell, curCell, placeable, destroyedObstacle, destroyedObstacleCell));
             EventSender.SendEvent(DoneStep);
         }
     }

@@ -35,7 +35,7 @@ namespace GoopEscape.Logic
         public event Action<RoomItem> Lose = a => { };
         public event Action WinСonfirmation = () => { };
         public event Action OnGameStart = () => { };
-        public event Action OnFiledConnect = () => { };
+        public event Action OnFailedConnect = () => { };
 
         public bool IsAbortNeeded;
 
@@ -129,16 +129,16 @@ namespace GoopEscape.Logic
         private void OnListRooms(RoomInfo[] roomInfo)
         {
             // Picks the first room with a free seat (fewer than 2 online) and no Playing key.
-            var avaliebleRoom =
+            var availableRoom =
                 roomInfo.FirstOrDefault(r => r.OnlineUsers < MAX_PLAYER_IN_ROOM && !r.RoomData.ContainsKey(PLAYING_KEY));
 
             // No free room: opens one whose id is the count of listed rooms, e.g. 3 listed gives
             // "3"; an existing room of that id is joined instead.
-            if (avaliebleRoom == null)
+            if (availableRoom == null)
                 client.Multiplayer.CreateJoinRoom(roomInfo.Length.ToString(), ROOM_TYPE, true, null, null,
                                                   OnCreateJoinRoom, OnFailedRequest);
             else
-                client.Multiplayer.JoinRoom(avaliebleRoom.Id, null, OnCreateJoinRoom, OnFailedRequest);
+                client.Multiplayer.JoinRoom(availableRoom.Id, null, OnCreateJoinRoom, OnFailedRequest);
         }
 
         private void OnCreateJoinRoom(Connection connection)
@@ -152,7 +152,7 @@ namespace GoopEscape.Logic
             }
 
             connection.OnMessage += OnMessage;
-            connection.OnDisconnect += OnDisconect;
+            connection.OnDisconnect += OnDisconnect;
         }
 
         private void OnMessage(object sender, Message message)
@@ -248,7 +248,7 @@ namespace GoopEscape.Logic
             }
             var player = roomItems.FirstOrDefault(p => p.Id == userID);
             if (player == null) return;
-            var rndName = new System.Random();
+            var random = new System.Random();
             string name = string.Empty;
 
             switch (message.Count)
@@ -256,7 +256,7 @@ namespace GoopEscape.Logic
                 case 1:
                     // No name sent: shows a random five-digit Guest name, but the profile opponent
                     // name still becomes "Guest".
-                    player.Name = "Guest" + rndName.Next(10000, 99999);
+                    player.Name = "Guest" + random.Next(10000, 99999);
                     break;
                 case 2:
                     player.Name = message.GetString(1);
@@ -276,7 +276,7 @@ namespace GoopEscape.Logic
             if (name == player.Id || name == string.Empty)
                 name = "Guest";
 
-            Container.Get<PlayerProfile>().OponentName = name;
+            Container.Get<PlayerProfile>().OpponentName = name;
             EventSender.SendEvent(UpdateParticipation, roomItems);
         }
 
@@ -285,7 +285,7 @@ namespace GoopEscape.Logic
             var profile = Container.Get<PlayerProfile>();
             // Only one RoomItem means no human opponent, so a random AI name is shown.
             if (roomItems.Count == 1)
-                profile.OponentName = GetAiRandomName();
+                profile.OpponentName = GetAiRandomName();
             // Handlers run before the seed is read, so LoadMultiplayerLevel must not be called
             // from within OnGameStart.
             OnGameStart();
@@ -301,8 +301,8 @@ namespace GoopEscape.Logic
         public string GetAiRandomName()
         {
             string[] rndNames = { "Alfred", "Peter", "Jonathan", "Tessa", "Jenny", "Marla" };
-            var rndName = new System.Random();
-            return rndNames[rndName.Next(0, rndNames.Length)];
+            var random = new System.Random();
+            return rndNames[random.Next(0, rndNames.Length)];
         }
 
         private void EndGame(Message message)
@@ -312,7 +312,7 @@ namespace GoopEscape.Logic
             if (winnerID == fakeId)
             {
                 var profile = Container.Get<PlayerProfile>();
-                EventSender.SendEvent(Lose, new RoomItem(profile.OponentName, true));
+                EventSender.SendEvent(Lose, new RoomItem(profile.OpponentName, true));
             }
             else if (client.ConnectUserId.Contains(winnerID))
             {
@@ -321,8 +321,8 @@ namespace GoopEscape.Logic
             else
             {
                 // The item found here is the winner; it is null when the id is not in the room.
-                var looser = roomItems.Where(i => i.Id == winnerID).FirstOrDefault();
-                EventSender.SendEvent(Lose, looser);
+                var winner = roomItems.Where(i => i.Id == winnerID).FirstOrDefault();
+                EventSender.SendEvent(Lose, winner);
             }
         }
 
@@ -330,15 +330,15 @@ namespace GoopEscape.Logic
         /// Unhooks handlers from the connection that closed (the sender), so a later room does not
         /// also feed this one.
         /// </summary>
-        private void OnDisconect(object sender, String message)
+        private void OnDisconnect(object sender, String message)
         {
             ((Connection)sender).OnMessage -= OnMessage;
-            ((Connection)sender).OnDisconnect -= OnDisconect;
+            ((Connection)sender).OnDisconnect -= OnDisconnect;
         }
 
         private void OnFailedRequest(PlayerIOError error)
         {
-            OnFiledConnect();
+            OnFailedConnect();
             Debug.LogWarning(string.Format("Multiplayer error: {0}!", error.Message));
         }
     }

@@ -91,8 +91,7 @@ namespace GoopEscape.Logic
 			multiplayer.Disconnect();
 			multiplayer.Lose -= OnLose;
 			multiplayer.WinСonfirmation -= OnWinСonfirmation;
-			var achivements = UnityLibrary.Services.Container.Get<IAchivements>();
-			achivements.AchivementGet(AchievementsNames.FirstTimeMultiplayerGameWin);
+			UnityLibrary.Services.Container.Get<IAchivements>().AchievementGet(AchievementsNames.FirstTimeMultiplayerGameWin);
 			// Rewards 10 through the server platform once the match has confirmed the win.
 			UnityLibrary.Services.Container.Get<ServerPlatform>().GetReward(10);
 			if (Assets.Scripts.Logic.GameSoundController.Instance.FallingSound.isPlaying)

@@ -30,7 +30,7 @@ namespace GoopEscape.Logic
                     panel.SetActive(false);
                 }
 
-                OutOfPanel.Inastance.EnergyEnded();
+                OutOfPanel.Instance.EnergyEnded();
             }
         }
     }

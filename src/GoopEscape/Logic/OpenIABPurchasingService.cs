@@ -52,7 +52,7 @@ namespace GoopEscape.Logic
             OpenIABEventManager.queryInventoryFailedEvent += Error;
             OpenIABEventManager.purchaseSucceededEvent += OnPurchaseSucceeded;
             OpenIABEventManager.purchaseFailedEvent += OnPurchaseFailed;
-            OpenIABEventManager.consumePurchaseSucceededEvent += consumePurchaseSucceededEvent;
+            OpenIABEventManager.consumePurchaseSucceededEvent += OnConsumePurchaseSucceeded;
             // Only Google Play is searched, with every purchase verified against the store key;
             // inventory checks wait up to 20 s, store discovery up to 10 s.
             var options = new Options
@@ -69,7 +69,7 @@ namespace GoopEscape.Logic
             OpenIAB.init(options);
         }
 
-        private void consumePurchaseSucceededEvent(Purchase obj)
+        private void OnConsumePurchaseSucceeded(Purchase obj)
         {
         }
 
@@ -116,8 +116,7 @@ namespace GoopEscape.Logic
 
         private void OnPurchaseSucceeded(Purchase purchase)
         {
-            var achivements = Container.Get<IAchivements>();
-            achivements.AchivementGet(AchievementsNames.FirstTimePurchaseFromStore);
+            Container.Get<IAchivements>().AchievementGet(AchievementsNames.FirstTimePurchaseFromStore);
             // Consumed right after success so the same product can be bought again.
             OpenIAB.consumeProduct(purchase);
             // Quantity is always 1 and the receipt field is empty.

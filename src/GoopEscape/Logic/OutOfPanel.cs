@@ -13,7 +13,7 @@ namespace GoopEscape.Logic
     /// </summary>
     public class OutOfPanel : MonoBehaviour
     {
-        public static OutOfPanel Inastance
+        public static OutOfPanel Instance
         {
             get
             {
@@ -51,15 +51,15 @@ namespace GoopEscape.Logic
         }
 
         /// <summary>
-        /// resourseId 0 gives one hint and 1 gives one undo; any other id shows the ad with no
+        /// Reward 0 gives one hint and 1 gives one undo; any other value shows the ad with no
         /// reward. Data is saved whatever the result.
         /// </summary>
-        public void ShowAd(int resourseId)
+        public void ShowAd(int reward)
         {
             var options = new ShowOptions();
             IPouch<int> pouch = Container.Get<PersistIntPouch>();
 
-            switch (resourseId)
+            switch (reward)
             {
                 case 0:	
                         options.resultCallback = (result) =>

@@ -41,7 +41,7 @@ namespace GoopEscape.Logic
         private bool isMusicOn = true;
         private bool isSoundOn = true;
 
-        private string oponentName = string.Empty;
+        private string opponentName = string.Empty;
         private LevelsManager levelsManager = new LevelsManager();
         private string name = string.Empty;
         private ResourcesManager resourcesManager = new ResourcesManager();
@@ -213,10 +213,10 @@ namespace GoopEscape.Logic
             set { backgroundsBought = value; }
         }
 
-        public string OponentName
+        public string OpponentName
         {
-            get { return oponentName; }
-            set { oponentName = value; }
+            get { return opponentName; }
+            set { opponentName = value; }
         }
 
         public bool TeamsBought

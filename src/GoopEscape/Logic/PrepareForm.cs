@@ -13,7 +13,7 @@ namespace GoopEscape.Logic
     /// </summary>
     public class PrepareForm : MonoBehaviour
     {
-        public static PrepareForm Inastance
+        public static PrepareForm Instance
         {
             get
             {
@@ -67,7 +67,7 @@ namespace GoopEscape.Logic
             }
             // infoText holds the level number that OnPlayLevel later parses as a scene index.
             infoText.text = level.ToString();
-            SetStarts(starsCount);
+            SetStars(starsCount);
 
             // Levels below 20 hide the goop row; OnClose turns it back on for the next Show.
             if (level < 20)
@@ -107,7 +107,7 @@ namespace GoopEscape.Logic
                 }
                 else
                 {
-                    OutOfPanel.Inastance.EnergyEnded();
+                    OutOfPanel.Instance.EnergyEnded();
                 }
             }
         }
@@ -115,7 +115,7 @@ namespace GoopEscape.Logic
         public void OnShopButton()
         {
             tap.Play();
-            shopViewer.Show((IPurchasingPlatform)Container.Get<PurchasingService>());
+            shopViewer.Show(Container.Get<PurchasingService>());
         }
 
         public void OnClose()
@@ -175,7 +175,7 @@ namespace GoopEscape.Logic
         /// <summary>
         /// Shows the first starsCount stars; 0 or less hides all of them.
         /// </summary>
-        private void SetStarts(int starsCount)
+        private void SetStars(int starsCount)
         {
             for (int i = 0; i < stars.Length; i++)
             {

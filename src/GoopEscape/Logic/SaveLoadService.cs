@@ -53,7 +53,7 @@ namespace GoopEscape.Logic
 				ISaveLoad saveLoadObj = service as ISaveLoad;
 				if (saveLoadObj != null)
 				{
-					SetDependency(saveLoadObj);
+					Load(saveLoadObj);
 				}
 			}
 
@@ -75,7 +75,7 @@ namespace GoopEscape.Logic
 			databaseObject.Save();
 		}
 
-		private void SetDependency(ISaveLoad obj)
+		private void Load(ISaveLoad obj)
 		{
 			Hashtable hashtable = new Hashtable();
 			foreach (string key in obj.GetDataKeys())

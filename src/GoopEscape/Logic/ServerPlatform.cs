@@ -29,8 +29,8 @@ namespace GoopEscape.Logic
 
 		public ServerPlatform()
 		{
-			IsLoginedAsGuest = false;
-			IsLoginedOnFb = false;
+			IsLoggedInAsGuest = false;
+			IsLoggedInOnFb = false;
 		}
 
 		public Client Client
@@ -43,8 +43,8 @@ namespace GoopEscape.Logic
 			}
 		}
 
-		public bool IsLoginedAsGuest { get; private set; }
-		public bool IsLoginedOnFb { get; private set; }
+		public bool IsLoggedInAsGuest { get; private set; }
+		public bool IsLoggedInOnFb { get; private set; }
 
 		public Type ServiceType
 		{
@@ -60,7 +60,7 @@ namespace GoopEscape.Logic
 				if (facebook.IsLoggedIn)
 				{
 					facebookLoggedIn = true;
-					IsLoginedOnFb = true;
+					IsLoggedInOnFb = true;
 
 					GuestAuthentication();
 				}
@@ -80,7 +80,7 @@ namespace GoopEscape.Logic
 			{
 				facebook.Login(() =>
 				{
-					IsLoginedOnFb = true;
+					IsLoggedInOnFb = true;
 					FacebookAuthentication();
 					LoginFacebookSuccess(true);
 				},
@@ -145,7 +145,7 @@ namespace GoopEscape.Logic
 				Debug.Log("ServerPlatform: try get user data...");
 				this.client.BigDB.LoadMyPlayerObject(OnLoadDataBaseObject, this.OnFailedLoadData);
 
-				IsLoginedAsGuest = true;
+				IsLoggedInAsGuest = true;
 			};
 
 			Debug.Log(String.Format("ServerPlatform: try authenticate as simple user with id = {0}...", guestId));
@@ -197,13 +197,13 @@ namespace GoopEscape.Logic
 			if (saveLoadService != null)
 				saveLoadService.LoadAllData(dbo);
 			
-            var poach = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
-			if(!poach.HasResource((int)PouchKeys.Coins))
+            var pouch = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
+			if(!pouch.HasResource((int)PouchKeys.Coins))
 			{
-				poach.AddResource((int)PouchKeys.Coins);
+				pouch.AddResource((int)PouchKeys.Coins);
 				Client.PayVault.Refresh (() =>
 					{
-					poach.TryIncreaseResource((int)PouchKeys.Coins, Client.PayVault.Coins);
+					pouch.TryIncreaseResource((int)PouchKeys.Coins, Client.PayVault.Coins);
 					});
 			}
 			SuccessLoadData.SendEvent();
@@ -211,7 +211,7 @@ namespace GoopEscape.Logic
 
 		public void GetReward(byte count)
 		{
-            var poach = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
+            var pouch = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
 			Client.PayVault.Refresh (() =>
 				{
 				Client.PayVault.Credit (count,"FinishLevel",() =>
@@ -222,12 +222,12 @@ namespace GoopEscape.Logic
 					Debug.LogError("Server Platform: Failed Reward "+errorValue.ErrorCode);
 					});
 				});
-			poach.TryIncreaseResource((int)PouchKeys.Coins,count);
+			pouch.TryIncreaseResource((int)PouchKeys.Coins,count);
 		}
 
 		public void PayByCoins(byte count)
 		{
-            var poach = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
+            var pouch = Container.Get<PersistIntPouch>() as UnityLibrary.Metagame.Pouch.IPouch<int>;
 			Client.PayVault.Refresh (() =>
 				{
 				Client.PayVault.Debit (count,"PayByCoins",() =>
@@ -238,7 +238,7 @@ namespace GoopEscape.Logic
 					Debug.LogError("Server Platform: Failed Pay "+errorValue.ErrorCode);
 					});
 				});
-			poach.TryDecreaseResource((int)PouchKeys.Coins,count);
+			pouch.TryDecreaseResource((int)PouchKeys.Coins,count);
 		}
 
 		private void OnFailedLoadData(PlayerIOError error)

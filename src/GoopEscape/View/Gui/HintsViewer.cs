@@ -58,7 +58,7 @@ namespace GoopEscape.View.Gui
         {
             if (hintText != null)
             {
-                hintText.text = string.Format("{0}/{1} {2}", index + 1, Target.HiintsCount, text);
+                hintText.text = string.Format("{0}/{1} {2}", index + 1, Target.HintsCount, text);
             }
         }
     }

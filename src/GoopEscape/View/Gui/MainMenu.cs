@@ -38,7 +38,7 @@ namespace GoopEscape.View.Gui
             {
                 ServerPlatform serverPlatform = Container.Get<ServerPlatform>();
 
-                if (serverPlatform.IsLoginedAsGuest)
+                if (serverPlatform.IsLoggedInAsGuest)
                 {
                    serverPlatform.LoginFacebookSuccess += this.ShowProfileChoiseWindow;
                    serverPlatform.LoginFacebookFailed+= OnLoginFacebookFailed;
@@ -117,7 +117,7 @@ namespace GoopEscape.View.Gui
         /// </summary>
         public void OnFacebookButton()
         {
-            if (!Container.Get<ServerPlatform>().IsLoginedOnFb)
+            if (!Container.Get<ServerPlatform>().IsLoggedInOnFb)
             {
                 Container.Get<ServerPlatform>().FacebookLogin();
             }
@@ -190,7 +190,7 @@ namespace GoopEscape.View.Gui
         }
 
         /// <summary>
-        /// The handlers are removed without checking IsLoginedAsGuest; removing a handler that was
+        /// The handlers are removed without checking IsLoggedInAsGuest; removing a handler that was
         /// never added does nothing.
         /// </summary>
         protected override void OnDestroy()

@@ -125,14 +125,14 @@ namespace GoopEscape.View.Gui
                     }
                     else
                     {
-                        OutOfPanel.Inastance.EnergyEnded();
+                        OutOfPanel.Instance.EnergyEnded();
                     }
                 }
                 else
                 {
                     // Level 4 and above open the prepare form with the earned stars instead of
                     // starting directly.
-                    PrepareForm.Inastance.Show(levelIndex, profile.LevelsManager.GetStarsForLevel(levelIndex));
+                    PrepareForm.Instance.Show(levelIndex, profile.LevelsManager.GetStarsForLevel(levelIndex));
                 }                
             }
         }

@@ -31,7 +31,7 @@ namespace GoopEscape.View.Gui
 
             if (playerProfile != null)
             {
-                playerProfile.OponentName = string.Empty;
+                playerProfile.OpponentName = string.Empty;
             }
         }
 

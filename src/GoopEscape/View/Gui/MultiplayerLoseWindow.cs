@@ -26,7 +26,7 @@ namespace GoopEscape.View.Gui
             if (playerProfile != null && score != null)
             {
                 score.text = "Total score: " + playerProfile.MultiplayerScore;
-                nameText.text = playerProfile.OponentName;
+                nameText.text = playerProfile.OpponentName;
             }
 
             base.Show(target);
@@ -50,7 +50,7 @@ namespace GoopEscape.View.Gui
 
             if (playerProfile != null)
             {
-                playerProfile.OponentName = string.Empty;
+                playerProfile.OpponentName = string.Empty;
             }
         }
     }

@@ -67,7 +67,7 @@ namespace GoopEscape.View.Gui
             {
                 // These handlers are removed in Hide and OnDestroy; UpdateParticipation is added
                 // only after the ad ends, in OnUnityAdsHide.
-                Target.OnFiledConnect += OnFailedConnection;
+                Target.OnFailedConnect += OnFailedConnection;
                 Target.OnGameStart += OnStartGame;
             }
             panel.SetActive(true);
@@ -120,7 +120,7 @@ namespace GoopEscape.View.Gui
 
             PlayerProfile prifile = Container.Get<PlayerProfile>();
 
-            ShowOponentName(prifile.OponentName);
+            ShowOponentName(prifile.OpponentName);
 
 
             yield return new WaitForSeconds(3f);
@@ -161,7 +161,7 @@ namespace GoopEscape.View.Gui
             // Removing a handler that was never added is harmless, so this line is fine even if
             // the ad never finished.
             Target.UpdateParticipation -= OnUpdateParticipation;
-            Target.OnFiledConnect -= OnFailedConnection;
+            Target.OnFailedConnect -= OnFailedConnection;
             Target.OnGameStart -= OnStartGame;
 
             // Room viewers are destroyed and both collections cleared before Disconnect, so stale
@@ -483,7 +483,7 @@ namespace GoopEscape.View.Gui
             if (Target == null)
                 return;
             Target.UpdateParticipation -= OnUpdateParticipation;
-            Target.OnFiledConnect -= OnFailedConnection;
+            Target.OnFailedConnect -= OnFailedConnection;
             Target.OnGameStart -= OnStartGame;
         }
 

@@ -322,15 +322,14 @@ namespace GoopEscape.View.Gui
                 // for.
                 Container.Get<PlayerProfile>().BackgroundsBought = true;
                 Container.Get<SaveLoadService>().SaveAllData();
-                InfoPanel.Inastance.ShowInfo("purchase was successful");
-                var achivements = Container.Get<IAchivements>();
-                achivements.AchivementGet(AchievementsNames.UnlockedBackgrounds);
+                InfoPanel.Instance.ShowInfo("purchase was successful");
+                Container.Get<IAchivements>().AchievementGet(AchievementsNames.UnlockedBackgrounds);
                 this.MarkSold();
                 ShopCoinViewer.Instance.UpdateView();
             }
             else
             {
-                InfoPanel.Inastance.ShowInfo("not enough money");
+                InfoPanel.Instance.ShowInfo("not enough money");
             }
         }
 
@@ -346,15 +345,14 @@ namespace GoopEscape.View.Gui
 
                 Container.Get<PlayerProfile>().TeamsBought = true;
                 Container.Get<SaveLoadService>().SaveAllData();
-                InfoPanel.Inastance.ShowInfo("purchase was successful");
-                var achivements = Container.Get<IAchivements>();
-                achivements.AchivementGet(AchievementsNames.UnlockedTeams);
+                InfoPanel.Instance.ShowInfo("purchase was successful");
+                Container.Get<IAchivements>().AchievementGet(AchievementsNames.UnlockedTeams);
                 this.MarkSold();
                 ShopCoinViewer.Instance.UpdateView();
             }
             else
             {
-                InfoPanel.Inastance.ShowInfo("not enough money");
+                InfoPanel.Instance.ShowInfo("not enough money");
             }
         }
 
@@ -379,7 +377,7 @@ namespace GoopEscape.View.Gui
                     timerController.StartTimer(timerController.RestoreTime);
                     var saveLoadService = Container.Get<SaveLoadService>();
                     saveLoadService.SaveAllData();
-                    InfoPanel.Inastance.ShowInfo("50 coins received");
+                    InfoPanel.Instance.ShowInfo("50 coins received");
                     ShopCoinViewer.Instance.UpdateView();
                 }
             };
@@ -422,13 +420,13 @@ namespace GoopEscape.View.Gui
 
                 profile.TryIncreaseResource(id, count);
                 Container.Get<SaveLoadService>().SaveAllData();
-                InfoPanel.Inastance.ShowInfo("purchase was successful");
+                InfoPanel.Instance.ShowInfo("purchase was successful");
 
                 ShopCoinViewer.Instance.UpdateView();
             }
             else
             {
-                InfoPanel.Inastance.ShowInfo("not enough money");
+                InfoPanel.Instance.ShowInfo("not enough money");
             }
         }
 

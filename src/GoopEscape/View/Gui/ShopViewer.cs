@@ -161,7 +161,7 @@ namespace GoopEscape.View.Gui
         private void OnGetProductsFailed(SocialErrorResult error)
         {
             bar.SetActive(false);
-            InfoPanel.Inastance.ShowInfo(error.Reason);
+            InfoPanel.Instance.ShowInfo(error.Reason);
         }
 
         private void OnProductGot(IEnumerable<IProductData> products)

@@ -8,7 +8,7 @@ namespace GoopEscape.Logic
 {
     public interface IAchivements : IService
     {
-        void AchivementGet(AchievementsNames achivementId);
+        void AchievementGet(AchievementsNames achievementName);
     }
 
     /// <summary>
