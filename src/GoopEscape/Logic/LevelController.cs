@@ -190,7 +190,7 @@ namespace GoopEscape.Logic
 
         private void OnDestroyerGoopDie(IGoop goop)
         {
-            ICell cell = field.Cells.FirstOrDefault(c => c.CurrentPlaceble == goop as IPlaceable);
+            ICell cell = field.Cells.FirstOrDefault(c => c.CurrentPlaceable == goop as IPlaceable);
             if (cell != null)
             {
                 cell.Clear();
@@ -437,7 +437,7 @@ namespace GoopEscape.Logic
                 else
                 {
                     // A goop landing on an occupied cell is sent back.
-                    goop.ReversMove();
+                    goop.ReverseMove();
                 }
 
                 if (previousCell != null && previousCell != curCell && goop != null)

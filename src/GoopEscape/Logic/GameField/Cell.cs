@@ -12,11 +12,11 @@ namespace GoopEscape.Logic.GameField
         private IPlaceable currentPlaceable;
         public event System.Action<IPlaceable> SomethingPlaced = (a)=> { };
 
-        private void OnPlaceableRmoved()
+        private void OnPlaceableRemoved()
         {
             if (currentPlaceable != null)
             {
-                currentPlaceable.Removed -= OnPlaceableRmoved;
+                currentPlaceable.Removed -= OnPlaceableRemoved;
                 currentPlaceable = null;
             }
         }
@@ -34,7 +34,7 @@ namespace GoopEscape.Logic.GameField
             // one.
             if (currentPlaceable != null)
             {
-                currentPlaceable.Removed -= OnPlaceableRmoved;
+                currentPlaceable.Removed -= OnPlaceableRemoved;
             }
 
             currentPlaceable = placeable;
@@ -42,14 +42,14 @@ namespace GoopEscape.Logic.GameField
             // Placing null empties the cell without raising SomethingPlaced.
             if (currentPlaceable != null)
             {
-                currentPlaceable.Removed += OnPlaceableRmoved;
+                currentPlaceable.Removed += OnPlaceableRemoved;
                 EventSender.SendEvent (SomethingPlaced, currentPlaceable);
             }
         }
 
         #endregion
 
-        public IPlaceable CurrentPlaceble { 
+        public IPlaceable CurrentPlaceable { 
             get {
                 return currentPlaceable;
             }
@@ -62,7 +62,7 @@ namespace GoopEscape.Logic.GameField
 
         public void Clear ()
         {
-            OnPlaceableRmoved ();
+            OnPlaceableRemoved ();
         }
 
         #endregion

@@ -14,8 +14,8 @@ namespace GoopEscape.Logic.GameField
         private readonly ICell[,] cells;
         private readonly Transform gridTransform;
 
-        private readonly int dimentionX;
-        private readonly int dimentionY;
+        private readonly int dimensionX;
+        private readonly int dimensionY;
 
         #region IViewerTarget implementation
 
@@ -31,17 +31,17 @@ namespace GoopEscape.Logic.GameField
 
         #endregion
 
-        public Field(int dimentionX, int dimentionY, Transform gridTransform)
+        public Field(int dimensionX, int dimensionY, Transform gridTransform)
         {
-            this.dimentionX = dimentionX;
-            this.dimentionY = dimentionY;
+            this.dimensionX = dimensionX;
+            this.dimensionY = dimensionY;
             this.gridTransform = gridTransform;
-            cells = new ICell[dimentionX, dimentionY];
+            cells = new ICell[dimensionX, dimensionY];
 
             // Row-major fill, y outer and x inner; Cells lists them in the same order.
-            for (int i = 0; i < dimentionY; ++i)
+            for (int i = 0; i < dimensionY; ++i)
             {
-                for (int j = 0; j < dimentionX; ++j)
+                for (int j = 0; j < dimensionX; ++j)
                 {
                     cells[j, i] = new Cell();
                 }
@@ -59,9 +59,9 @@ namespace GoopEscape.Logic.GameField
             {
                 List<ICell> cellList = new List<ICell>();
 
-                for (int i = 0; i < dimentionY; ++i)
+                for (int i = 0; i < dimensionY; ++i)
                 {
-                    for (int j = 0; j < dimentionX; ++j)
+                    for (int j = 0; j < dimensionX; ++j)
                     {
                         cellList.Add(cells[j, i]);
                     }
@@ -91,8 +91,8 @@ namespace GoopEscape.Logic.GameField
         ICell IField.GetCell(int x, int y)
         {
             // Positions off the field map to the nearest edge cell, never null.
-            x = Mathf.Clamp(x, 0, dimentionX - 1);
-            y = Mathf.Clamp(y, 0, dimentionY - 1);
+            x = Mathf.Clamp(x, 0, dimensionX - 1);
+            y = Mathf.Clamp(y, 0, dimensionY - 1);
 
             return cells[x, y];
         }
@@ -119,8 +119,8 @@ namespace GoopEscape.Logic.GameField
         public Vector3 GetWorldPosition(int x, int y)
         {
             // Half a cell, so the result is the cell centre: cell 2,3 gives local 200,280.
-            float subUI = 40;
-            Vector3 localPosition = new Vector3(x * CELL_SIZE + subUI, y * CELL_SIZE + subUI, 0);
+            float halfCellSize = 40;
+            Vector3 localPosition = new Vector3(x * CELL_SIZE + halfCellSize, y * CELL_SIZE + halfCellSize, 0);
             // Unlike the lookups, this requires gridTransform to be set.
             return gridTransform.TransformPoint(localPosition);
         }

@@ -3,7 +3,7 @@ using System;
 namespace GoopEscape.Logic.GameField
 {
     /// <summary>
-    /// A cell holds at most one occupant in CurrentPlaceble. Place and Clear change it, and the
+    /// A cell holds at most one occupant in CurrentPlaceable. Place and Clear change it, and the
     /// public setter also lets callers replace it directly.
     /// </summary>
     public interface ICell
@@ -21,7 +21,7 @@ namespace GoopEscape.Logic.GameField
         /// <summary>
         /// Property with current placeble object in this cell.
         /// </summary>
-        IPlaceable CurrentPlaceble { get; set; }
+        IPlaceable CurrentPlaceable { get; set; }
 
         /// <summary>
         /// Method for placing somethinf on this cell.

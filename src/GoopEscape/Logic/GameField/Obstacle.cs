@@ -26,17 +26,17 @@ namespace GoopEscape.Logic.GameField
         public void SetImage(int number)
         {
 			
-            Image StaticHeaterImage = this.gameObject.GetComponent<Image>();
+            Image image = this.gameObject.GetComponent<Image>();
             // Loads Resources/Obstacle/ followed by the enum name; a number with no named value
             // yields its digits as the name.
-            StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + (ObstacleImage)number);
+            image.sprite = Resources.Load<Sprite>("Obstacle/" + (ObstacleImage)number);
         }
 
         private void SetImageByLevelIndex(int index)
         {
-            Image StaticHeaterImage = this.gameObject.GetComponent<Image>();
+            Image image = this.gameObject.GetComponent<Image>();
 
-            if (StaticHeaterImage == null)
+            if (image == null)
             {
                 return;
             }
@@ -45,47 +45,47 @@ namespace GoopEscape.Logic.GameField
 			// sprite.
 			if (index >= 1  && index <= 29)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.E);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.E);
 			}
 			else if (index >= 30  && index <= 46)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.N);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.N);
 			}
 			else if (index >= 47  && index <= 65)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.L);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.L);
 			}
 			else if (index >= 66  && index <= 83)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.M);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.M);
 			}
 			else if (index >= 84  && index <= 98)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.H);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.H);
 			}
 			else if (index >= 99  && index <= 106)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.J);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.J);
 			}
 			else if (index >= 107 && index <= 122)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.A);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.A);
 			}
 			else if (index >= 123 && index <= 135)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.G);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.G);
 			}
 			else if (index >= 136 && index <= 146)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.F);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.F);
 			}
 			else if (index >= 147 && index <= 160)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.M);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.M);
 			}
 			else if (index >= 161 && index <= 180)
 			{
-				StaticHeaterImage.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.O);
+				image.sprite = Resources.Load<Sprite>("Obstacle/" + GoopEscape.Logic.GameField.ObstacleImage.O);
 			}
         }
 

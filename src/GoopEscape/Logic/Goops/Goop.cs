@@ -107,7 +107,7 @@ namespace GoopEscape.Logic.Goops
 
 
 
-        void IGoop.ReversMove()
+        void IGoop.ReverseMove()
         {
             StopMove();
 

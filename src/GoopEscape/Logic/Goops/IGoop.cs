@@ -37,7 +37,7 @@ namespace GoopEscape.Logic.Goops
 
         void SetVisible(bool visible);
 
-        void ReversMove();
+        void ReverseMove();
     }
 
     /// <summary>

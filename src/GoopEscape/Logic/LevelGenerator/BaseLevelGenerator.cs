@@ -22,9 +22,9 @@ namespace GoopEscape.Logic.LevelGenerator
 		/// <summary>
 		/// Grid size is 8 columns (x) by 9 rows (y); GetLength(0) is 8 and GetLength(1) is 9.
 		/// </summary>
-		protected const int DIMENTION_X = 8;
+		protected const int DIMENSION_X = 8;
 
-		protected const int DIMENTION_Y = 9;
+		protected const int DIMENSION_Y = 9;
 
 		protected readonly int steps;
 
@@ -34,7 +34,7 @@ namespace GoopEscape.Logic.LevelGenerator
 
 		protected int createPathAttempts = 0;
 
-		protected readonly ILogicCell[,] field = new ILogicCell[DIMENTION_X, DIMENTION_Y];
+		protected readonly ILogicCell[,] field = new ILogicCell[DIMENSION_X, DIMENSION_Y];
 
 		/// <summary>
 		/// Unit steps in order right, down, left, up; RemoveDirections relies on these being unit

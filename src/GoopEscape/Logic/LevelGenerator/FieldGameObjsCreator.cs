@@ -42,7 +42,7 @@ public class FieldGameObjsCreator : MonoBehaviour
 
 		private readonly Dictionary<TeleportLogicCell, Teleport> teleports = new Dictionary<TeleportLogicCell, Teleport>();
 
-		private int obstcleValue;
+		private int obstacleValue;
 		#endregion
 		
 		#region Properties
@@ -61,7 +61,7 @@ public class FieldGameObjsCreator : MonoBehaviour
 		/// </summary>
 		public void Create(ILogicCell[,] logicCellField, IField field)
 		{
-			obstcleValue = UnityEngine.Random.Range(1, 16);
+			obstacleValue = UnityEngine.Random.Range(1, 16);
 			for (int i = 0; i < logicCellField.GetLength(0); i++)
 			{
 				for (int j = 0; j < logicCellField.GetLength(1); j++)
@@ -126,9 +126,9 @@ public class FieldGameObjsCreator : MonoBehaviour
                 return;
             }
 
-			var goopColr = GetColorFromLogicCell(logicCell);
+			var goopColor = GetColorFromLogicCell(logicCell);
 			// A color without a matching prefab gives null here and Instantiate then fails.
-			var exitClone = Instantiate(GetExitPrefabByColor(goopColr)) as Obstacle;
+			var exitClone = Instantiate(GetExitPrefabByColor(goopColor)) as Obstacle;
 			Exit exit = exitClone.GetComponentInChildren<Exit>();
 			if (exit != null)
 			{
@@ -201,7 +201,7 @@ public class FieldGameObjsCreator : MonoBehaviour
 			var fieldElement = Instantiate(prefab) as Placeable;
 			var obstacle = fieldElement as Obstacle;
 			if (obstacle != null) {
-				obstacle.SetImage(obstcleValue);
+				obstacle.SetImage(obstacleValue);
 			}
 			SetTransformParent(fieldElement);
 			cell.Place(fieldElement);

@@ -215,10 +215,10 @@ namespace GoopEscape.Logic.LevelGenerator
 		private bool IsPathsContainPos(IntVector2 pos)
         {
 			var pathsCollection = this.paths.Where(p => !p.Equals(this.path));
-            var finalPointsInExsistPaths = pathsCollection.Select(p => p.Last());
+            var finalPointsInExistingPaths = pathsCollection.Select(p => p.Last());
 			return pathsCollection
 				.SelectMany(x => x)
-				.Except(finalPointsInExsistPaths)
+				.Except(finalPointsInExistingPaths)
 				.Contains(pos);
 		}
 	}

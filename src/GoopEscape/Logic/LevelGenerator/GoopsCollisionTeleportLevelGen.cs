@@ -188,20 +188,20 @@ namespace GoopEscape.Logic.LevelGenerator
 
 						// Stopping against another path's cell needs no obstacle, because that
 						// path's blob can act as the blocker.
-						var isPathIntesect = IsPathsContainPos( vector );
-						if( CheckIntersectWithPath( vector ) && !isPathIntesect )
+						var isPathIntersect = IsPathsContainPos( vector );
+						if( CheckIntersectWithPath( vector ) && !isPathIntersect )
 						{
 							continue;
 						}
 
 						// Crossings on the first and last steps do not count.
-						if( isPathIntesect && i != 0 && i != steps - 1 )
+						if( isPathIntersect && i != 0 && i != steps - 1 )
 						{
 							curCollisions++;
 							Debug.Log( string.Format( "collision: {0}, {1}", possiblePos.x, possiblePos.y ) );
 						}
 
-						if( !isPathIntesect )
+						if( !isPathIntersect )
 						{
 							if( CheckAndClampPosition( ref vector )
 								&& i < steps - 1// Dont place obstacle just behind the goal
@@ -239,7 +239,7 @@ namespace GoopEscape.Logic.LevelGenerator
 
 				if( !continueCreate )
 				{
-					if( createPathAttempts >= 100 )
+					if( createPathAttempts >= MAX_CREATE_PATH_ATTEMPTS )
 					{
 						Debug.LogWarning( "The path has not created" );
 						return;
@@ -301,9 +301,9 @@ namespace GoopEscape.Logic.LevelGenerator
 		/// </summary>
 		private bool IsPathsContainPos( IntVector2 pos )
 		{
-			var pasth = paths.Where( p => p != path );
-			var ends = pasth.Select( p => p.Last() );
-			return pasth.SelectMany( x => x ).Where( p => GetCell(p).CellType != CellType.Teleport).Except(ends).Contains( pos);
+			var otherPaths = paths.Where( p => p != path );
+			var ends = otherPaths.Select( p => p.Last() );
+			return otherPaths.SelectMany( x => x ).Where( p => GetCell(p).CellType != CellType.Teleport).Except(ends).Contains( pos);
 		}
 	}
 }

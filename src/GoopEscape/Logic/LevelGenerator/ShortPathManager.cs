@@ -36,7 +36,7 @@ namespace GoopEscape.Logic.LevelGenerator
 			childNodes.Remove( node );
 		}
 
-		public void RemoveChilds()
+		public void RemoveChildren()
 		{
 			childNodes.Clear();
 		}
@@ -58,7 +58,7 @@ namespace GoopEscape.Logic.LevelGenerator
 			return nodes;
 		}
 
-		public IEnumerable<Node> GetLeafs()
+		public IEnumerable<Node> GetLeaves()
 		{
 			List<Node> nodes = new List<Node>();
 			if( childNodes.Count == 0 )
@@ -68,7 +68,7 @@ namespace GoopEscape.Logic.LevelGenerator
 
 			foreach( Node node in childNodes )
 			{
-				nodes.AddRange( node.GetLeafs() );
+				nodes.AddRange( node.GetLeaves() );
 			}
 
 			return nodes;
@@ -108,8 +108,8 @@ namespace GoopEscape.Logic.LevelGenerator
 		/// </summary>
 		public void CreateLevel( int level )
 		{
-			IEnumerable<Node> leafs = rootNode.GetLeafs();
-			int maxDepth = leafs.Max( l => l.GetDepth() );
+			IEnumerable<Node> leaves = rootNode.GetLeaves();
+			int maxDepth = leaves.Max( l => l.GetDepth() );
 			int levelsToCreate = level - maxDepth;
 			if( levelsToCreate < 1 )
 			{
@@ -120,10 +120,10 @@ namespace GoopEscape.Logic.LevelGenerator
 			if( levelsToCreate != 1 )
 			{
 				CreateLevel( level - 1 );
-				leafs = rootNode.GetLeafs();
+				leaves = rootNode.GetLeaves();
 			}
 
-			foreach( Node leaf in leafs )
+			foreach( Node leaf in leaves )
 			{
 				IEnumerable<IntVector2> availableDirections;
 				if( leaf.ParentNode == null )
@@ -161,7 +161,7 @@ namespace GoopEscape.Logic.LevelGenerator
 		/// </summary>
 		public void UpdateTree()
 		{
-			rootNode.RemoveChilds();
+			rootNode.RemoveChildren();
 			CreateLevel( curLevel );
 		}
 
@@ -189,8 +189,8 @@ namespace GoopEscape.Logic.LevelGenerator
 
 		public IEnumerable<List<IntVector2>> GetPaths()
 		{
-			IEnumerable<Node> leafs = rootNode.GetLeafs();
-			return GetNodeBranches( leafs );
+			IEnumerable<Node> leaves = rootNode.GetLeaves();
+			return GetNodeBranches( leaves );
 		}
 
 		/// <summary>

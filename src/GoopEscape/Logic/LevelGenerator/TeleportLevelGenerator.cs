@@ -138,7 +138,7 @@ namespace GoopEscape.Logic.LevelGenerator
                 {
                     // Gives up after 100 restarts and leaves the path partly built rather than
                     // recursing without end.
-                    if (createPathAttempts >= 100)
+                    if (createPathAttempts >= MAX_CREATE_PATH_ATTEMPTS)
                     {
                         Debug.LogError("The path has not created");
                         return;
