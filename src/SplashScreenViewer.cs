@@ -18,7 +18,7 @@ public class SplashscreenViewer : BaseTargetViewer<SplashscreenInitialization>
     [SerializeField]
     private GameObject noConnectionWindow;
 
-    private string iniyInfo = string.Empty;
+    private string initInfo = string.Empty;
 
     /// <summary>
     /// Unsubscribes from the old target before switching so updates are not handled twice.
@@ -62,7 +62,7 @@ public class SplashscreenViewer : BaseTargetViewer<SplashscreenInitialization>
         if (infoLabel != null)
         {
             infoLabel.text = string.Format("{0} is initializing...", info);
-            this.iniyInfo = info;
+            this.initInfo = info;
         }
     }
 

@@ -52,7 +52,7 @@ namespace GoopEscape.View
             mainSound.enabled = Container.Get<PlayerProfile>().IsMusicOn;
             mainSound.Play();
             base.Show();
-            UnityLibrary.Additions.Singletone<UnityLibrary.View.Displayer>.Instance.Display((object) UnityLibrary.Services.Container.Get<EnergyController>());
+            UnityLibrary.Additions.Singletone<UnityLibrary.View.Displayer>.Instance.Display(UnityLibrary.Services.Container.Get<EnergyController>());
             coinsViewer.UpdateView();
             int lastLevelIndex = Container.Get<PlayerProfile>().LastLevelIndex;
 

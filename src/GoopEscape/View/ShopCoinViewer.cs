@@ -41,8 +41,8 @@ namespace GoopEscape.View
         /// </summary>
         public void UpdateView()
         {
-            UnityLibrary.Metagame.Pouch.IPouch<int> profile = Container.Get<PersistIntPouch>();
-            this.coinsText.text = profile.GetResource((int)PouchKeys.Coins).ToString();
+            UnityLibrary.Metagame.Pouch.IPouch<int> pouch = Container.Get<PersistIntPouch>();
+            this.coinsText.text = pouch.GetResource((int)PouchKeys.Coins).ToString();
         }
     }
 }

@@ -15,8 +15,7 @@ namespace GoopEscape.View {
         private void Start() {
             // Does nothing when no VideoButtonController is registered.
             if(UnityLibrary.Services.Container.Contains(typeof(VideoButtonController))) {
-                var videobuttonController = UnityLibrary.Services.Container.Get<VideoButtonController>();
-                videobuttonController.CheckTimer();
+                UnityLibrary.Services.Container.Get<VideoButtonController>().CheckTimer();
             }
         }
 

@@ -21,8 +21,7 @@ namespace GoopEscape.View.GameField {
         }
 
         void FindViewers() {
-            var finded = grid.GetComponentsInChildren<CellViewer>();
-            viewers.AddRange(finded);
+            viewers.AddRange(grid.GetComponentsInChildren<CellViewer>());
         }
     }
 }

@@ -40,7 +40,7 @@ namespace GoopEscape.View.Gui
 
                 if (serverPlatform.IsLoggedInAsGuest)
                 {
-                   serverPlatform.LoginFacebookSuccess += this.ShowProfileChoiseWindow;
+                   serverPlatform.LoginFacebookSuccess += this.ShowProfileChoiceWindow;
                    serverPlatform.LoginFacebookFailed+= OnLoginFacebookFailed;
                 }
             }
@@ -101,9 +101,9 @@ namespace GoopEscape.View.Gui
             Container.Get<SaveLoadService>().SaveAllData();
         }
 
-        public void LoadLevel(int name)
+        public void LoadLevel(int levelIndex)
         {
-            Application.LoadLevel(name);
+            Application.LoadLevel(levelIndex);
         }
 
         public void TapSound()
@@ -172,7 +172,7 @@ namespace GoopEscape.View.Gui
         /// The blocker may be absent in some scenes, so it is checked for null. The bool argument
         /// is ignored.
         /// </summary>
-        private void ShowProfileChoiseWindow(bool choseProfile)
+        private void ShowProfileChoiceWindow(bool choseProfile)
         {
             if (loginBlocker != null)
             {
@@ -199,7 +199,7 @@ namespace GoopEscape.View.Gui
             {
                 ServerPlatform serverPlatform = UnityLibrary.Services.Container.Get<ServerPlatform>();
 
-                serverPlatform.LoginFacebookSuccess -= this.ShowProfileChoiseWindow;
+                serverPlatform.LoginFacebookSuccess -= this.ShowProfileChoiceWindow;
                 serverPlatform.LoginFacebookFailed -= OnLoginFacebookFailed;
             }
         }

@@ -61,7 +61,7 @@ namespace GoopEscape.View.Gui
         {
             base.Show(target);
             if (!isGridFilled)
-                FiilGrids();
+                FillGrids();
             RefreshGrids();
             if (Target != null)
             {
@@ -82,22 +82,22 @@ namespace GoopEscape.View.Gui
         /// Overwrites the stored name with the Facebook user name and saves all data right away, so
         /// OnConfirm shows it instead of "Guest".
         /// </summary>
-        void SetPlayerFacebook(UnityLibrary.Social.Facebook.IFacebookProfile FBProfile)
+        void SetPlayerFacebook(UnityLibrary.Social.Facebook.IFacebookProfile fbProfile)
         {
             PlayerProfile profile = Container.Get<PlayerProfile>();
 
             if (profile == null)
                 return;
 
-            profile.Name = FBProfile.userName;	
-            FBProfile.LoadIcon(t => profile.CreateAvatar(FBProfile.image), null);
+            profile.Name = fbProfile.userName;	
+            fbProfile.LoadIcon(t => profile.CreateAvatar(fbProfile.image), null);
 
             Container.Get<SaveLoadService>().SaveAllData();
 
         }
 
 
-        void ShowOponentName(string name)
+        void ShowOpponentName(string name)
         {
             if (oponentName != null)
             {
@@ -118,9 +118,9 @@ namespace GoopEscape.View.Gui
         {
             yield return new WaitForSeconds(2f);
 
-            PlayerProfile prifile = Container.Get<PlayerProfile>();
+            PlayerProfile profile = Container.Get<PlayerProfile>();
 
-            ShowOponentName(prifile.OpponentName);
+            ShowOpponentName(profile.OpponentName);
 
 
             yield return new WaitForSeconds(3f);
@@ -331,11 +331,11 @@ namespace GoopEscape.View.Gui
                 item.SetLockActivity(false);
                 backgroundsGridList.Add(sprite.name);
             }
-            GoopTeamsManager GTM = Container.Get<PlayerProfile>().GoopTeamsManager;
+            GoopTeamsManager teamsManager = Container.Get<PlayerProfile>().GoopTeamsManager;
 
             foreach (var item in teamsItemsList)
             {
-                if (!GTM.BoughtGoopTeamsIds.Contains(item.name))
+                if (!teamsManager.BoughtGoopTeamsIds.Contains(item.name))
                     continue;
                 if (goopTeamsGridList.Contains(item.name))
                     continue;
@@ -344,7 +344,7 @@ namespace GoopEscape.View.Gui
             }
         }
 
-        private void FiilGrids()
+        private void FillGrids()
         {
             // Set first, so an exception while building leaves the grids partly built and they are
             // never rebuilt.
@@ -362,16 +362,16 @@ namespace GoopEscape.View.Gui
             // ids as already unlocked.
             backgroundsGridList.Clear();
             backgroundsGridList.AddRange(manager.BoughtBackgroundsIds);
-            var GTBData = ValviLix.UnityDatabase.UDB.RuntimeInstance.GetTable<GoopEscape.Data.Records.TeamsRecords>();
-            GoopTeamsManager GTM = Container.Get<PlayerProfile>().GoopTeamsManager;
+            var teamsTable = ValviLix.UnityDatabase.UDB.RuntimeInstance.GetTable<GoopEscape.Data.Records.TeamsRecords>();
+            GoopTeamsManager teamsManager = Container.Get<PlayerProfile>().GoopTeamsManager;
 
-            foreach (var item in GTBData.Records)
+            foreach (var item in teamsTable.Records)
             {
                 var goop = item.TeamPrefab;
-                CreateGoopIcon(goop, GTM.BoughtGoopTeamsIds.Contains(goop.name));
+                CreateGoopIcon(goop, teamsManager.BoughtGoopTeamsIds.Contains(goop.name));
             }
             goopTeamsGridList.Clear();
-            goopTeamsGridList.AddRange(GTM.BoughtGoopTeamsIds);
+            goopTeamsGridList.AddRange(teamsManager.BoughtGoopTeamsIds);
         }
 
         private void CreateBackgroundIcon(Sprite sprite, bool isOpen)

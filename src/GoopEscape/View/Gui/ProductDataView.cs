@@ -136,7 +136,7 @@ namespace GoopEscape.View.Gui
         /// Builds the confirmation text from the product id; an unlisted id leaves item empty, and
         /// the prompt still shows.
         /// </summary>
-        private void ApplyPurchase(Action OnApply)
+        private void ApplyPurchase(Action onApply)
         {
             string item = string.Empty;
             switch (this.Target.ProductId)
@@ -243,7 +243,7 @@ namespace GoopEscape.View.Gui
                 "Do you want to purchase" + item,
                 () =>
                     {
-                        OnApply();
+                        onApply();
                     },
                 () => { }));
         }
@@ -371,12 +371,10 @@ namespace GoopEscape.View.Gui
                         return;
                     }
 
-                    var serverPlatform = Container.Get<ServerPlatform>();
-                    serverPlatform.GetReward(50);
+                    Container.Get<ServerPlatform>().GetReward(50);
                     var timerController = Container.Get<VideoButtonController>();
                     timerController.StartTimer(timerController.RestoreTime);
-                    var saveLoadService = Container.Get<SaveLoadService>();
-                    saveLoadService.SaveAllData();
+                    Container.Get<SaveLoadService>().SaveAllData();
                     InfoPanel.Instance.ShowInfo("50 coins received");
                     ShopCoinViewer.Instance.UpdateView();
                 }

@@ -34,7 +34,7 @@ namespace GoopEscape.View.Gui
 
 
         private ProductDataView freeCoinsGameObject;
-        private Dictionary<int, string> dictionary;
+        private Dictionary<int, string> itemsDictionary;
         private Dictionary<int, string> coinsDictionary;
 
         /// <summary>
@@ -43,20 +43,20 @@ namespace GoopEscape.View.Gui
         /// </summary>
         public ShopViewer()
         {
-            dictionary = new Dictionary<int, string>();
+            itemsDictionary = new Dictionary<int, string>();
 
-            dictionary.Add(1, "energy");
-            dictionary.Add(2, "hints15");
-            dictionary.Add(3, "hints30");
-            dictionary.Add(4, "hints75");
-            dictionary.Add(5, "hints150");
-            dictionary.Add(6, "undo50");
-            dictionary.Add(7, "undo100");
-            dictionary.Add(8, "undo200");
-            dictionary.Add(9, "undo500");
-            dictionary.Add(10, "teams");
-            dictionary.Add(11, "backgrounds");
-            dictionary.Add(12, "destroyer_goop");
+            itemsDictionary.Add(1, "energy");
+            itemsDictionary.Add(2, "hints15");
+            itemsDictionary.Add(3, "hints30");
+            itemsDictionary.Add(4, "hints75");
+            itemsDictionary.Add(5, "hints150");
+            itemsDictionary.Add(6, "undo50");
+            itemsDictionary.Add(7, "undo100");
+            itemsDictionary.Add(8, "undo200");
+            itemsDictionary.Add(9, "undo500");
+            itemsDictionary.Add(10, "teams");
+            itemsDictionary.Add(11, "backgrounds");
+            itemsDictionary.Add(12, "destroyer_goop");
 
             coinsDictionary = new Dictionary<int, string>();
             coinsDictionary.Add(0, "coins250");
@@ -184,7 +184,7 @@ namespace GoopEscape.View.Gui
 
             var enumerator = products.GetEnumerator();
             var profile = Container.Get<PlayerProfile>();
-            List<ProductDataView> coinsgameObjects = new List<ProductDataView>();
+            List<ProductDataView> coinsGameObjects = new List<ProductDataView>();
             foreach (var viewer in this.viewers)
             {
                 enumerator.MoveNext();
@@ -204,7 +204,7 @@ namespace GoopEscape.View.Gui
                 {
                     // Coin cards move to grid2, so the following sort of grid skips them.
                     viewer.transform.SetParent(grid2.transform);
-                    coinsgameObjects.Add(viewer);
+                    coinsGameObjects.Add(viewer);
                 }
 
                 viewer.Buy += this.Target.Buy;
@@ -216,7 +216,7 @@ namespace GoopEscape.View.Gui
             {
                 foreach (var item in objectsToOrder)
                 {
-                    if (dictionary.ContainsKey(i) && item.name == dictionary[i])
+                    if (itemsDictionary.ContainsKey(i) && item.name == itemsDictionary[i])
                     {
                         item.transform.SetSiblingIndex(i);
                     }
@@ -229,10 +229,10 @@ namespace GoopEscape.View.Gui
                 }
             }
 
-            List<string> coinsList = coinsgameObjects.Select(t => t.name).ToList();
+            List<string> coinsList = coinsGameObjects.Select(t => t.name).ToList();
             for (var i = 0; i < coinsList.Count; i++)
             {
-                foreach (var coins in coinsgameObjects)
+                foreach (var coins in coinsGameObjects)
                 {
                     if (coinsDictionary.ContainsKey(i) && coins.name == coinsDictionary[i])
                     {

@@ -128,8 +128,7 @@ namespace GoopEscape.View.Gui {
         }
 
         public void ShowLeaderBoard(){
-            var curPlatform = GooglePlayGames.PlayGamesPlatform.Instance;
-            curPlatform.ShowLeaderboardUI(LEADERBOARD_KEY);
+            GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI(LEADERBOARD_KEY);
         }
     }
 }
