@@ -60,7 +60,7 @@ namespace GoopEscape.Logic
 
             // Saves right away so the spent resource persists if the game closes.
             Container.Get<SaveLoadService>().SaveAllData();
-            DoAction();
+            RaiseGoopCreated();
         }
 
 
@@ -78,13 +78,13 @@ namespace GoopEscape.Logic
             {
                 GoopsCount = pouch.GetResource((int)PouchKeys.DestroyerGoop);
             }
-            DoAction();
+            RaiseGoopCreated();
         }
 
         /// <summary>
         /// Notifies listeners such as the viewer to refresh after a creation or init.
         /// </summary>
-        private void DoAction()
+        private void RaiseGoopCreated()
         {
             if (GoopCreated != null)
             {

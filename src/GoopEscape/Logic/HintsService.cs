@@ -117,11 +117,11 @@ namespace GoopEscape.Logic
 					goopToMove.transform.position = field.GetWorldPosition(colorPosition.position.x, colorPosition.position.y);
 					goopToMove.gameObject.SetActive(true);
 				}
-				foreach (var obstacleMove in colorPosition.obstaclesToHide)
+				foreach (var obstacle in colorPosition.obstaclesToHide)
 				{
-					if (obstacleMove != null)
+					if (obstacle != null)
 					{
-						obstacleMove.gameObject.SetActive(false);
+						obstacle.gameObject.SetActive(false);
 					}
 				}
 			}
@@ -153,11 +153,11 @@ namespace GoopEscape.Logic
 				var hint = hintsData[hintIndex];
 				foreach (HintColorPosition colorPosition in hint.colorPosition)
 				{
-					foreach (var obstacleMove in colorPosition.obstaclesToHide)
+					foreach (var obstacle in colorPosition.obstaclesToHide)
 					{
-						if (obstacleMove != null)
+						if (obstacle != null)
 						{
-							obstacleMove.gameObject.SetActive(true);
+							obstacle.gameObject.SetActive(true);
 						}
 					}
 				}

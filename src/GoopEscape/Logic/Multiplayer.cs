@@ -166,7 +166,7 @@ namespace GoopEscape.Logic
                     SetPlayerParticipation(message);
                     break;
                 case MessageType.AllUsersID:
-                    UpdateUsersInDict(message);
+                    UpdateUsers(message);
                     break;
                 case MessageType.UserData:
                     SetUserData(message);
@@ -206,7 +206,7 @@ namespace GoopEscape.Logic
         /// The message lists every user now in the room: new ids are added and their data
         /// requested, ids no longer listed are removed.
         /// </summary>
-        private void UpdateUsersInDict(Message message)
+        private void UpdateUsers(Message message)
         {
             var tempIDs = new List<string>();
 
